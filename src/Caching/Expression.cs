@@ -1,0 +1,245 @@
+using System;
+
+namespace Caching
+{
+    using Localization;
+
+    /// <summary>
+    /// A numeric node of a filter rule. Format renders it for display using prefix.
+    /// </summary>
+    internal abstract class Expression : ExpressionBase
+    {
+        internal abstract double Evaluate(FilterRecord record);
+
+        internal abstract string Format(string prefix);
+    }
+}
+
+namespace FileBadger.Evaluation
+{
+    using Caching;
+    using Localization;
+
+    internal class Comparison : ConditionBase
+    {
+        internal Expression left;
+        internal Expression right;
+        internal TokenKind2 op;
+
+        /// <summary>
+        /// Only ParseException becomes an Error result. Any other exception from Test propagates.
+        /// </summary>
+        internal override FilterResult Execute(FilterRecord record)
+        {
+            FilterResult.ResultCode result = FilterResult.ResultCode.NoMatch;
+
+            try
+            {
+                result = Test(record) ? FilterResult.ResultCode.Match : FilterResult.ResultCode.NoMatch;
+            }
+            catch (ParseException)
+            {
+                result = FilterResult.ResultCode.Error;
+            }
+
+            return new FilterResult(result);
+        }
+
+        /// <summary>
+        /// These are plain double comparisons. Equal is exact, so "0.1+0.2=0.3" is false, and a NaN
+        /// on either side makes every operator false except NotEqual. An unlisted operator also
+        /// gives false.
+        /// </summary>
+        internal override bool Test(FilterRecord record)
+        {
+            bool flag = false;
+
+            switch (op)
+            {
+                case TokenKind2.Equal:
+                    flag = this.left.Evaluate(record) == this.right.Evaluate(record);
+                    break;
+                case TokenKind2.NotEqual:
+                    flag = this.left.Evaluate(record) != this.right.Evaluate(record);
+                    break;
+                case TokenKind2.LessThan:
+                    flag = this.left.Evaluate(record) < this.right.Evaluate(record);
+                    break;
+                case TokenKind2.GreaterThan:
+                    flag = this.left.Evaluate(record) > this.right.Evaluate(record);
+                    break;
+            }
+            return flag;
+        }
+
+
+        /// <summary>
+        /// The parser passes only Equal, NotEqual, LessThan or GreaterThan as typ.
+        /// </summary>
+        internal Comparison(Expression leftExpr, TokenKind2 typ, Expression rightExpr)
+        {
+            this.left = leftExpr;
+            this.op = typ;
+            this.right = rightExpr;
+        }
+
+        internal override string Format(string prefix)
+        {
+            return this.left.Format(prefix) + Strings.bhd() + Token.KindName(op) + Strings.bhd() + this.right.Format(prefix);
+        }
+
+		/// <summary>
+		/// Visits this node, then the left side, then the right side.
+		/// </summary>
+		internal override void Accept(IFilterVisitor visitor)
+		{
+			base.Accept(visitor);
+			this.left.Accept(visitor);
+			this.right.Accept(visitor);
+		}
+	}
+
+    internal class Variable : Expression
+    {
+        private string variableName = Strings.bsj();
+
+        internal Variable(string att)
+        {
+            this.variableName = att;
+        }
+
+        /// <summary>
+        /// The name includes the leading '$' kept by Tokenize, and GetValue receives it as is.
+        /// </summary>
+        internal override double Evaluate(FilterRecord record)
+        {
+            return record.GetValue(this.variableName);
+        }
+
+        internal string GetVariableName()
+        {
+            return this.variableName;
+        }
+
+        internal override string Format(string prefix)
+        {
+            return prefix + Strings.bhd() + this.variableName;
+        }
+    }
+
+    internal class Constant : Expression
+    {
+        private double value;
+
+        internal Constant(double dbl)
+        {
+            this.value = dbl;
+        }
+
+        internal override double Evaluate(FilterRecord record)
+        {
+            return this.value;
+        }
+
+        internal override string Format(string prefix)
+        {
+            return prefix + Strings.bhd() + this.value;
+        }
+
+    }
+
+    internal class Arithmetic : Expression
+    {
+        private Expression left;
+        private Expression right;
+        private TokenKind2 op;
+
+        internal Arithmetic(Expression leftExpr, TokenKind2 typ, Expression rightExpr)
+        {
+            this.left = leftExpr;
+            this.op = typ;
+            this.right = rightExpr;
+        }
+
+        /// <summary>
+        /// Division by zero does not throw: 1/0 gives positive infinity and 0/0 gives NaN.
+        /// </summary>
+        internal override double Evaluate(FilterRecord record)
+        {
+            double dbl = 0;
+
+            switch (op)
+            {
+                case TokenKind2.Plus:
+                    dbl = this.left.Evaluate(record) + this.right.Evaluate(record);
+                    break;
+                case TokenKind2.Minus:
+                    dbl = this.left.Evaluate(record) - this.right.Evaluate(record);
+                    break;
+                case TokenKind2.Multiply:
+                    dbl = this.left.Evaluate(record) * this.right.Evaluate(record);
+                    break;
+                case TokenKind2.Divide:
+                    dbl = this.left.Evaluate(record) / this.right.Evaluate(record);
+                    break;
+            }
+
+            return dbl;
+        }
+
+        /// <summary>
+        /// Children are formatted with Strings.bee() as their prefix rather than this call's
+        /// prefix.
+        /// </summary>
+        internal override string Format(string prefix)
+        {
+            return prefix + Strings.daf() + this.left.Format(Strings.bee()) + Strings.bhd() + Token.KindName(op) + Strings.bhd() + this.right.Format(Strings.bee()) + Strings.dag();
+        }
+
+        /// <summary>
+        /// Same visit order as Comparison: this node, then left, then right.
+        /// </summary>
+        internal override void Accept(IFilterVisitor visitor)
+        {
+            base.Accept(visitor);
+            this.left.Accept(visitor);
+            this.right.Accept(visitor);
+        }
+    }
+
+    internal class UnaryOperation : Expression
+    {
+        private Expression operand;
+        private TokenKind2 op;
+
+    /// <summary>
+    /// Accepts only Minus or Plus. The parser builds only Minus, and Plus leaves the value
+    /// unchanged.
+    /// </summary>
+    internal UnaryOperation(Expression inner, TokenKind2 typ)
+        {
+            if (typ != TokenKind2.Minus && typ != TokenKind2.Plus)
+            {
+                throw new EvaluationException(Strings.dah());
+            }
+
+            this.operand = inner;
+            this.op = typ;
+        }
+
+        internal override double Evaluate(FilterRecord record)
+        {
+            double d = this.operand.Evaluate(record);
+            if (this.op == TokenKind2.Minus)
+            {
+                d = -d;
+            }
+            return d;
+        }
+
+        internal override string Format(string prefix)
+        {
+            return prefix + Strings.bhd() + Token.KindName(op) + Strings.bhd() + operand.Format(prefix);
+        }
+    }
+}

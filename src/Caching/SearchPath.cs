@@ -1,0 +1,48 @@
+using System;
+using Localization;
+
+namespace Caching
+{
+    // A class representing one search path.
+    class SearchPath
+    {
+        internal string FolderPath = string.Empty;
+        const char
+        // Our delimiter.
+            Delimiter = ';';
+        const string
+            PathTag = "path",
+            IncludedTag = "included";
+        internal bool Included = true;
+        internal int SortIndex = -1;
+
+        /// <summary>
+        /// Defaults are an empty path, included, and an unsorted SortIndex of -1.
+        /// </summary>
+        internal SearchPath() { }
+        internal SearchPath(string text)
+        {
+            // Unknown tags and parts without a tag are ignored, so extra fields do not break
+            // parsing.
+            string[] parts = (text.Split(Delimiter));
+            foreach (string part in parts)
+            {
+                if (TimeSpanParser.ayj(part, out string tag, out string value))
+                {
+                    if (tag == IncludedTag)
+                    { Included = bool.Parse(value); }
+                    else if (tag == PathTag)
+                    { FolderPath = TimeSpanParser.ays(value); }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Field order here does not matter to the parser, which matches by tag.
+        /// </summary>
+        internal string Serialize()
+        {
+            return Strings.bee() + TimeSpanParser.ayj(IncludedTag, Included) + Strings.cmv() + TimeSpanParser.ayu(FolderPath);
+        }
+    }
+}

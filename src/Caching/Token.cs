@@ -1,0 +1,516 @@
+namespace Caching
+{
+    using Localization;
+    using FileBadger.Evaluation;
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// A lexical unit. Value is set only for Attribute and Number tokens, which carry their source
+    /// text.
+    /// </summary>
+    internal class Token
+    {
+        internal TokenKind2 Kind;
+
+        internal string Value;
+
+        internal Token(TokenKind2 typ)
+        {
+            Kind = typ;
+        }
+        internal Token(TokenKind2 typ, string val)
+        {
+            Kind = typ;
+            Value = val;
+        }
+
+        /// <summary>
+        /// Uses the same strings Tokenize matches, so a kind displays as the text that produced it.
+        /// Unlisted kinds get Strings.bee().
+        /// </summary>
+        internal static string KindName(TokenKind2 typ)
+        {
+            string s = Strings.bee();
+
+            switch (typ)
+            {
+                case TokenKind2.Plus:
+                    s = Strings.boz();
+                    break;
+                case TokenKind2.Minus:
+                    s = Strings.beg();
+                    break;
+                case TokenKind2.Multiply:
+                    s = Strings.bpa();
+                    break;
+                case TokenKind2.Divide:
+                    s = Strings.bpb();
+                    break;
+                case TokenKind2.CloseParen:
+                    s = Strings.bpc();
+                    break;
+                case TokenKind2.OpenParen:
+                    s = Strings.bpd();
+                    break;
+                case TokenKind2.Equal:
+                    s = Strings.bpe();
+                    break;
+                case TokenKind2.NotEqual:
+                    s = Strings.bpf();
+                    break;
+                case TokenKind2.LessThan:
+                    s = Strings.bpg();
+                    break;
+                case TokenKind2.GreaterThan:
+                    s = Strings.bph();
+                    break;
+                case TokenKind2.Number:
+                    s = Strings.bpi();
+                    break;
+                case TokenKind2.Attribute:
+                    s = Strings.bpj();
+                    break;
+            }
+
+            return s;
+        }
+
+        public override string ToString()
+        {
+            if (!string.IsNullOrEmpty(Value))
+            {
+                return string.Format(Strings.bpk(), KindName(Kind), Value);
+            }
+            return KindName(Kind);
+        }
+    }
+
+    internal static class Parser
+    {
+        /// <summary>
+        /// Returns null for null or blank input. Otherwise the whole input must form one
+        /// comparison, or an exception is thrown.
+        /// </summary>
+        internal static Comparison ParseTree(string input)
+        {
+            Comparison comparison = null;
+
+            if (!string.IsNullOrWhiteSpace(input))
+            {
+                List<Token> tokens = new List<Token>();
+                Tokenize(input, tokens);
+                comparison = ParseComparison(tokens);
+                if (tokens.Count > 0) { ThrowError(Strings.bpl(), tokens); }
+
+            }
+
+
+            return comparison;
+        }
+
+        /// <summary>
+        /// Returns null for null or blank input. ParseArithmetic removes the tokens it consumes, so
+        /// any left over are trailing input.
+        /// </summary>
+        internal static Expression ParseExpression(string input)
+        {
+            Expression expr = null;
+
+            if (!string.IsNullOrWhiteSpace(input))
+            {
+                List<Token> tokens = new List<Token>();
+                Tokenize(input, tokens);
+                expr = ParseArithmetic(tokens);
+                if (tokens.Count > 0) { ThrowError(Strings.bpl(), tokens); }
+            }
+
+
+            return expr;
+        }
+
+        private static bool IsAttributeChar(char chr)
+        {
+            return (char.IsLetterOrDigit(chr) 
+                || chr == '_' 
+                || chr == '.' 
+                || chr == '#');
+        }
+
+        private static bool IsNumberChar(char chr)
+        {
+            return (char.IsDigit(chr) 
+                || chr == '.');
+        }
+
+        /// <summary>
+        /// Each call trims whitespace, emits one token and recurses on the rest, so nesting depth
+        /// grows with the token count. Operators are matched by prefix in the order below; if one
+        /// operator's text starts with another's, the earlier check wins.
+        /// </summary>
+        private static void Tokenize(string input, List<Token> tokens)
+        {
+            if (string.IsNullOrWhiteSpace(input))
+            {
+                return;
+            }
+
+            //Trim out any white space.
+            string str = input.Trim();
+
+            //Attribute.
+            if (str[0] == '$')
+            {
+                if (str.Length < 2)
+                {
+                    ThrowError(Strings.bpm(), tokens);
+                }
+
+                //Must skip the $.
+                int i = 1;
+
+                for (; i < str.Length; ++i)
+                {
+                    if (char.IsWhiteSpace(str[i]))
+                    {
+                        break;
+                    }
+                    if (!IsAttributeChar(str[i]))
+                    {
+                        break;
+                    }
+                }
+
+                // The name keeps its leading '$'. "$size>10" yields Attribute "$size" and leaves
+                // ">10".
+                string name = str.Substring(0, i);
+                tokens.Add(new Token(TokenKind2.Attribute, name));
+
+                Tokenize(str.Substring(name.Length), tokens);
+                return;
+            }
+
+            //Number
+            if (IsNumberChar(str[0]))
+            {
+                int i = 0;
+
+                for (; i < str.Length; ++i)
+                {
+                    if (char.IsWhiteSpace(str[i]))
+                    {
+                        break;
+                    }
+                    if (!IsNumberChar(str[i]))
+                    {
+                        break;
+                    }
+                }
+
+                // A run of digits and dots becomes one token. "10kb" gives Number "10" and then
+                // fails on "kb"; "1.2.3" stays whole and fails later in double.Parse.
+                string num = str.Substring(0, i);
+                tokens.Add(new Token(TokenKind2.Number, num));
+
+                Tokenize(str.Substring(num.Length), tokens);
+                return;
+            }
+
+            if (str[0] == '(')
+            {
+                tokens.Add(new Token(TokenKind2.OpenParen));
+                Tokenize(str.Substring(1), tokens);
+                return;
+            }
+
+            if (str[0] == ')')
+            {
+                tokens.Add(new Token(TokenKind2.CloseParen));
+                Tokenize(str.Substring(1), tokens);
+                return;
+            }
+
+            if (str.StartsWith(Strings.boz()))
+            {
+                tokens.Add(new Token(TokenKind2.Plus));
+                Tokenize(str.Substring(Strings.boz().Length), tokens);
+                return;
+            }
+
+            if (str.StartsWith(Strings.beg()))
+            {
+                tokens.Add(new Token(TokenKind2.Minus));
+                Tokenize(str.Substring(Strings.beg().Length), tokens);
+                return;
+            }
+
+            if (str.StartsWith(Strings.bpa()))
+            {
+                tokens.Add(new Token(TokenKind2.Multiply));
+                Tokenize(str.Substring(Strings.bpa().Length), tokens);
+                return;
+            }
+
+            if (str.StartsWith(Strings.bpb()))
+            {
+                tokens.Add(new Token(TokenKind2.Divide));
+                Tokenize(str.Substring(Strings.bpb().Length), tokens);
+                return;
+            }
+
+            if (str.StartsWith(Strings.bpe()))
+            {
+                tokens.Add(new Token(TokenKind2.Equal));
+                Tokenize(str.Substring(Strings.bpe().Length), tokens);
+                return;
+            }
+
+            if (str.StartsWith(Strings.bpf()))
+            {
+                tokens.Add(new Token(TokenKind2.NotEqual));
+                Tokenize(str.Substring(Strings.bpf().Length), tokens);
+                return;
+            }
+
+            if (str.StartsWith(Strings.bpg()))
+            {
+                tokens.Add(new Token(TokenKind2.LessThan));
+                Tokenize(str.Substring(Strings.bpg().Length), tokens);
+                return;
+            }
+
+            if (str.StartsWith(Strings.bph()))
+            {
+                tokens.Add(new Token(TokenKind2.GreaterThan));
+                Tokenize(str.Substring(Strings.bph().Length), tokens);
+                return;
+            }
+
+            // Text that starts no known token ends tokenizing, with the remaining text in the
+            // message.
+            throw new EvaluationException(string.Format(Strings.bpn(), str));
+        }
+
+        /// <summary>
+        /// Exactly one comparison operator is allowed, with non-empty arithmetic on each side.
+        /// "$a+1&gt;2" splits into [$a, +, 1] and [2]. Returns null for an empty list.
+        /// </summary>
+        private static Comparison ParseComparison(List<Token> tokens)
+        {
+            Comparison comparison = null;
+
+            if (tokens.Count > 0)
+            {
+                int numAssign = 0;
+                Token assignToken = null;
+                int iTokenIndex = 0;
+
+                for (int i = 0; i < tokens.Count; ++i)
+                {
+                    Token tkn = tokens[i];
+                    if (tkn.Kind == TokenKind2.Equal
+                        || tkn.Kind == TokenKind2.NotEqual
+                        || tkn.Kind == TokenKind2.GreaterThan
+                        || tkn.Kind == TokenKind2.LessThan)
+                    {
+                        ++numAssign;
+                        assignToken = tkn;
+                        iTokenIndex = i;
+                    }
+                }
+
+                if (numAssign == 0) 
+                { 
+                    ThrowError(Strings.bpo(), tokens); 
+                }
+                if (numAssign > 1)
+                { 
+                    ThrowError(Strings.bpp(), tokens); 
+                }
+
+                // GetRange makes copies, and ParseArithmetic consumes those. The original list is
+                // therefore cleared on success to tell callers everything was used.
+                List<Token> left = tokens.GetRange(0, iTokenIndex);
+                List<Token> right = tokens.GetRange(iTokenIndex + 1, tokens.Count - iTokenIndex - 1);
+
+                if (left.Count == 0 || right.Count == 0)
+                {
+                    ThrowError(Strings.bpq() + assignToken.ToString(), tokens);
+                }
+
+                Expression leftExpr = ParseArithmetic(left);
+                Expression rightExpr = ParseArithmetic(right);
+
+                if (leftExpr == null)
+                {
+                    ThrowError(Strings.bpr() + assignToken.ToString(), tokens);
+                }
+                if (rightExpr == null)
+                {
+                    ThrowError(Strings.bps() + assignToken.ToString(), tokens);
+                }
+
+                comparison = new Comparison(leftExpr, assignToken.Kind, rightExpr);
+                tokens.Clear();
+            } 
+
+            return comparison;
+        }
+
+        private static bool IsArithmeticOperator(TokenKind2 typ)
+        {
+            return typ == TokenKind2.Plus
+                || typ == TokenKind2.Minus
+                || typ == TokenKind2.Multiply
+                || typ == TokenKind2.Divide;
+        }
+
+        /// <summary>
+        /// There is no precedence: the first operand joins with everything to its right, so
+        /// operators group right to left. "2*3+4" gives 2*(3+4) = 14, and "8-2-1" gives 8-(2-1) =
+        /// 7.
+        /// </summary>
+        internal static Expression ParseArithmetic(List<Token> tokens)
+        {
+            Expression expr = ParseOperand(tokens);
+
+            if (expr != null && tokens.Count > 0)
+            {
+                TokenKind2 typ = tokens[0].Kind;
+                if (IsArithmeticOperator(typ))
+                {
+                    // Remove finds the first element equal to tokens[0]. Token does not override
+                    // Equals, so this is that same instance.
+                    tokens.Remove(tokens[0]);
+                    Expression rest = ParseArithmetic(tokens);
+                    if (rest != null)
+                    {
+                        expr = new Arithmetic(expr, typ, rest);
+                    }
+                    else
+                    { 
+                        ThrowError(string.Format(Strings.bpt(), typ.ToString()), tokens); 
+                    }
+                }
+                else
+                { 
+                    // An operand followed by anything other than an arithmetic operator, such as
+                    // "2 3" or "2 )", is a syntax error.
+                    ThrowError(Strings.bpu(), tokens); 
+                }
+            }
+
+            return expr;
+        }
+
+        private static Expression ParseOperand(List<Token> tokens)
+        {
+            Expression operand = null;
+
+            if (tokens.Count == 0)
+            {
+                return operand;
+            }
+
+            // A leading minus negates the whole arithmetic that follows, not just the next
+            // operand. "-2+3" gives -(2+3) = -5.
+            if (tokens[0].Kind == TokenKind2.Minus)
+            {
+                tokens.Remove(tokens[0]);
+                Expression rest = ParseArithmetic(tokens);
+                if (rest == null) 
+                { 
+                    ThrowError(Strings.bpv(), tokens); 
+                }
+                operand = new UnaryOperation(rest, TokenKind2.Minus);
+            }
+            else if (tokens[0].Kind == TokenKind2.OpenParen)
+            {
+                // A depth counter finds the matching ')'. The tokens inside are parsed alone, then
+                // everything through the ')' is removed. For "(1+2)*3" the match is at index 4, so
+                // [1, +, 2] is parsed and five tokens are dropped.
+                int i = 1;
+                int parenCount = 1;
+
+                for (; i < tokens.Count; ++i)
+                {
+                    if (tokens[i].Kind == TokenKind2.OpenParen)
+                    {
+                        parenCount++;
+                    }
+                    else if (tokens[i].Kind == TokenKind2.CloseParen)
+                    {
+                        parenCount--;
+                        if (parenCount == 0)
+                        {
+                            List<Token> contained = tokens.GetRange(1, i - 1);
+                            if (contained.Count == 0) 
+                            { 
+                                ThrowError(Strings.bpw(), tokens); 
+                            }
+                            operand = ParseArithmetic(contained);
+                            tokens.RemoveRange(0, i + 1);
+                            break;
+                        }
+                    }
+                }
+
+                // A count above zero means the list ended before the matching ')'.
+                if (parenCount > 0)
+                { 
+                    ThrowError(Strings.bpx(), tokens); 
+                }
+            }
+            else if (tokens[0].Kind == TokenKind2.Attribute)
+            {
+
+				operand = new Variable(tokens[0].Value);
+                tokens.Remove(tokens[0]);
+            }
+            else if (tokens[0].Kind == TokenKind2.Number)
+            {
+				// double.Parse uses the current culture. It throws FormatException, not
+				// EvaluationException, for a token like "." or "1.2.3".
+				operand = new Constant(double.Parse(tokens[0].Value));
+                tokens.Remove(tokens[0]);
+            }
+            else
+            {
+                ThrowError(string.Format(Strings.bpy(), tokens[0]), tokens);
+            }
+
+            return operand;
+        }
+
+        internal static string JoinTokens(List<Token> tokens)
+        {
+            string str = Strings.bee();
+
+            foreach (Token tkn in tokens)
+            {
+                if (str != Strings.bee())
+                {
+                    str += Strings.bpz();
+                }
+                str += tkn.ToString();
+            }
+
+            return str;
+        }
+
+        /// <summary>
+        /// Never returns normally, and callers rely on that; ParseComparison uses assignToken after
+        /// the operator count checks. The tokens listed are the ones still unconsumed.
+        /// </summary>
+        static void ThrowError(string desc, List<Token> tokens)
+        {
+            string errMsg;
+            errMsg = string.Format(Strings.bqa(), desc); 
+
+            if (tokens != null && tokens.Count > 0)
+            {
+                errMsg += string.Format(Strings.bqb(), JoinTokens(tokens));
+            }
+            throw new EvaluationException(errMsg);
+        }
+    }
+}
