@@ -27,7 +27,7 @@ namespace FileBadger.Evaluation
         internal TokenKind2 op;
 
         /// <summary>
-        /// Only ParseException becomes an Error result. Any other exception from Test propagates.
+        /// Only ParseException becomes an Error result. Any other exception from Matches propagates.
         /// </summary>
         internal override FilterResult Execute(FilterRecord record)
         {
@@ -35,7 +35,7 @@ namespace FileBadger.Evaluation
 
             try
             {
-                result = Test(record) ? FilterResult.ResultCode.Match : FilterResult.ResultCode.NoMatch;
+                result = Matches(record) ? FilterResult.ResultCode.Match : FilterResult.ResultCode.NoMatch;
             }
             catch (ParseException)
             {
@@ -50,7 +50,7 @@ namespace FileBadger.Evaluation
         /// on either side makes every operator false except NotEqual. An unlisted operator also
         /// gives false.
         /// </summary>
-        internal override bool Test(FilterRecord record)
+        internal override bool Matches(FilterRecord record)
         {
             bool flag = false;
 
@@ -109,11 +109,11 @@ namespace FileBadger.Evaluation
         }
 
         /// <summary>
-        /// The name includes the leading '$' kept by Tokenize, and GetValue receives it as is.
+        /// The name includes the leading '$' kept by Tokenize, and GetNumericValue receives it as is.
         /// </summary>
         internal override double Evaluate(FilterRecord record)
         {
-            return record.GetValue(this.variableName);
+            return record.GetNumericValue(this.variableName);
         }
 
         internal string GetVariableName()

@@ -42,7 +42,7 @@ namespace Caching
         /// </summary>
         internal string Serialize()
         {
-            return Strings.bee() + TimeSpanParser.ayj(IncludedTag, Included) + Strings.cmv() + TimeSpanParser.ayu(FolderPath);
+            return Strings.bee() + TimeSpanParser.ayj(IncludedTag, Included) + Delimiter + TimeSpanParser.ayq(PathTag, TimeSpanParser.ayu(FolderPath));
         }
     }
 }

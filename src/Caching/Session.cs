@@ -330,24 +330,24 @@ namespace Caching
                 {
                     try
                     {
-                        if (line.StartsWith(Strings.cmi()))
+                        if (line.StartsWith(FileVersionTag))
                         {
                             // newVersion stays true unless the stored version equals the current
                             // one.
-                            if (TimeSpanParser.ayl(line, Strings.cmi()) == Formatting.axu().ToString()) newVersion = false;
+                            if (TimeSpanParser.ayl(line, FileVersionTag) == Formatting.axu().ToString()) newVersion = false;
                         }
-                        else if (line.StartsWith(Strings.cmj()))
+                        else if (line.StartsWith(ProgramSettingsTag))
                         {
                             // If this section appears twice, the last one wins.
-                            CurrentSettings = new UserSettings(TimeSpanParser.ayl(line, Strings.cmj()));
+                            CurrentSettings = new UserSettings(TimeSpanParser.ayl(line, ProgramSettingsTag));
                         }
-                        else if (line.StartsWith(Strings.cmk()))
+                        else if (line.StartsWith(ViewManagerTag))
                         {
-                            UserSettings2.bak(TimeSpanParser.ayl(line, Strings.cmk()));
+                            UserSettings2.bak(TimeSpanParser.ayl(line, ViewManagerTag));
                         }
-                        else if (line.StartsWith(Strings.cml()))
+                        else if (line.StartsWith(SearchFolderTag))
                         {
-                            string entry = TimeSpanParser.ayl(line, Strings.cml());
+                            string entry = TimeSpanParser.ayl(line, SearchFolderTag);
                             // Entries are added in file order, which is the saved list order.
                             entries.Add(new SearchPath(entry));
                         }
@@ -364,14 +364,14 @@ namespace Caching
         internal static void SaveSettings()
         {
             // The version line is written first, ahead of the other sections.
-            var text = Strings.cmo() + Formatting.axu();
-            text += Environment.NewLine + Strings.cmp() + CurrentSettings.Serialize();
-            text += Environment.NewLine + Strings.cmq() + UserSettings2.bak();
+            var text = FileVersionTag + Formatting.axu();
+            text += Environment.NewLine + ProgramSettingsTag + CurrentSettings.Serialize();
+            text += Environment.NewLine + ViewManagerTag + UserSettings2.bak();
             // Serialized under the lock so a concurrent move or removal cannot change the list
             // mid-loop.
             lock (entries)
             {
-                foreach (var entry in entries) text += Environment.NewLine + Strings.cmr() + entry.Serialize();
+                foreach (var entry in entries) text += Environment.NewLine + SearchFolderTag + entry.Serialize();
             }
 
             settingsFile.SaveEntries(text);

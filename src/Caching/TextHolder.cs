@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 namespace Caching
 {
     // Our log data.
-    class TextHolder
+    class LogMessageEventArgs
     {
         /// <summary>
         /// Immutable once built, and empty only if constructed that way.
@@ -12,10 +12,10 @@ namespace Caching
             text = string.Empty;
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal string
-            GetText()
+            GetMessage()
         { return text; }
 
-        internal TextHolder(string text)
+        internal LogMessageEventArgs(string text)
         {
             this.text = text;
         }

@@ -95,6 +95,8 @@ namespace Caching
         internal string SimpleSearchLengthUnits = Strings.byi();
         internal bool SimpleSearch = false;
         internal bool SimpleSearchFileFolderEnabled = false;
+        // Waits a second before each splash status change; off, and not saved.
+        internal bool ani = false;
 
         // Last used columns for the results view.
         internal ResultColumns VisibleResultColumns = ResultColumns.All;
@@ -113,71 +115,71 @@ namespace Caching
                 if (TimeSpanParser.ayj(part, out string tag, out string value))
                 {
                     // Main-form state parameters.
-                    if (tag == Strings.cmw())
+                    if (tag == WindowStateTag)
                         WindowState = (FormWindowState)Enum.Parse(typeof(FormWindowState), value);
-                    else if (tag == Strings.cmx())
+                    else if (tag == GeometryTag)
                         MainWindowGeometry = new ee(value);
 
                     // General stuff.
-                    else if (tag == Strings.cmy())
+                    else if (tag == SplashScreenTag)
                         ShowSplashScreen = bool.Parse(value);
-                    else if (tag == Strings.cmz())
+                    else if (tag == EnableTooltipsTag)
                         EnableTooltips = bool.Parse(value);
-                    else if (tag == Strings.cna())
+                    else if (tag == EnableSoundsTag)
                         EnableSounds = bool.Parse(value);
-                    else if (tag == Strings.cnb())
+                    else if (tag == AskToCloseTag)
                         AskToClose = bool.Parse(value);
-                    else if (tag == Strings.cnc())
+                    else if (tag == AskToRemoveTag)
                         AskToRemove = bool.Parse(value);
-                    else if (tag == Strings.cnd())
+                    else if (tag == FontSizeTag)
                         FontSize = TimeSpanParser.ayn(value);
-                    else if (tag == Strings.cne())
+                    else if (tag == SearchPanelHeightTag)
                         SearchPanelHeight = int.Parse(value);
-                    else if (tag == Strings.cnf())
+                    else if (tag == ShowSampleQueriesTag)
                         ShowSampleQueries = bool.Parse(value);
 
                     // Search-term parameters.
-                    else if (tag == Strings.cng())
+                    else if (tag == LastNamedQueryTag)
                         LastNamedQuery = TimeSpanParser.ays(value).Trim();
-                    else if (tag == Strings.cnh())
+                    else if (tag == ShowFindBarTag)
                         ShowFindBarInSearchHelp = bool.Parse(value);
-                    else if (tag == Strings.cni())
+                    else if (tag == SearchHelpMatchCaseTag)
                         SearchHelpMatchCase = bool.Parse(value);
-                    else if (tag == Strings.cnj())
+                    else if (tag == MatchAnyTag)
                         MatchAny = bool.Parse(value);
 
                     // Last simple-search terms.
-                    else if (tag == Strings.cnk())
+                    else if (tag == FileNameTag)
                         SimpleSearchFileName = TimeSpanParser.ays(value).Trim();
-                    else if (tag == Strings.cnl())
+                    else if (tag == FileFolderTag)
                         SimpleSearchFileFolder = TimeSpanParser.ays(value).Trim();
                     else if (tag == Strings.cnm())
                         SimpleSearchFileNameEnabled = bool.Parse(value);
-                    else if (tag == Strings.cnn())
+                    else if (tag == FromDateTimeTag)
                         SimpleSearchFromDateTime = TimeSpanParser.ayj(value);
-                    else if (tag == Strings.cno())
+                    else if (tag == UseFromDateTimeTag)
                         SimpleSearchUseFromDateTime = bool.Parse(value);
-                    else if (tag == Strings.cnp())
+                    else if (tag == ToDateTimeTag)
                         SimpleSearchToDateTime = TimeSpanParser.ayj(value);
-                    else if (tag == Strings.cnq())
+                    else if (tag == UseFromLengthTag)
                         SimpleSearchUseFromLength = bool.Parse(value);
-                    else if (tag == Strings.cnr())
+                    else if (tag == ToLengthTag)
                         SimpleSearchToLength = int.Parse(value);
-                    else if (tag == Strings.cns())
+                    else if (tag == UseToLengthTag)
                         SimpleSearchUseToLength = bool.Parse(value);
-                    else if (tag == Strings.cnt())
+                    else if (tag == FromLengthTag)
                         SimpleSearchFromLength = int.Parse(value);
-                    else if (tag == Strings.cnu())
+                    else if (tag == LengthUnitsTag)
                         SimpleSearchLengthUnits = value;
-                    else if (tag == Strings.cnv())
+                    else if (tag == SimpleSearchTag)
                         SimpleSearch = bool.Parse(value);
                     else if (tag == Strings.cnw())
                         SimpleSearchFileFolderEnabled = bool.Parse(value);
 
                     // Last used columns for the results view.
-                    else if (tag == Strings.cnx())
+                    else if (tag == VisibleColumnsTag)
                         VisibleResultColumns = (ResultColumns)Enum.Parse(typeof(ResultColumns), value);
-                    else if (tag == Strings.cny())
+                    else if (tag == MaxResultsTag)
                         MaxResults = int.Parse(value);
                 }
             }
@@ -188,15 +190,15 @@ namespace Caching
         {
             // Text values are encoded before joining, so a value containing ';' does not split a
             // field when read back.
-            return Strings.bee() + TimeSpanParser.ayq(Strings.cmw(), Enum.Format(typeof(FormWindowState), WindowState, Strings.cnz()))
-            + Strings.coa() + TimeSpanParser.ayq(Strings.cmx(), MainWindowGeometry.bci()) // Geometry.
-            + Strings.coa() + TimeSpanParser.ayj(Strings.cmy(), ShowSplashScreen) + Strings.coa() + TimeSpanParser.ayj(Strings.cmz(), EnableTooltips) + Strings.coa() + TimeSpanParser.ayj(Strings.cna(), EnableSounds) + Strings.coa() + TimeSpanParser.ayj(Strings.cnb(), AskToClose)
-            + Strings.coa() + TimeSpanParser.ayj(Strings.cnc(), AskToRemove) + Strings.coa() + TimeSpanParser.ayj(Strings.cnf(), ShowSampleQueries) + Strings.coa() + TimeSpanParser.ayq(Strings.cnd(), TimeSpanParser.ayj(FontSize)) + Strings.coa() + TimeSpanParser.ayj(Strings.cne(), SearchPanelHeight)
-            + Strings.coa() + TimeSpanParser.ayq(Strings.cng(), TimeSpanParser.ayu(LastNamedQuery.Trim())) + Strings.coa() + TimeSpanParser.ayj(Strings.cnh(), ShowFindBarInSearchHelp) + Strings.coa() + TimeSpanParser.ayj(Strings.cni(), SearchHelpMatchCase) + Strings.coa() + TimeSpanParser.ayj(Strings.cnj(), MatchAny)
-            + Strings.coa() + TimeSpanParser.ayq(Strings.cnk(), TimeSpanParser.ayu(SimpleSearchFileName.Trim()))
-            + Strings.coa() + TimeSpanParser.ayq(Strings.cnl(), TimeSpanParser.ayu(SimpleSearchFileFolder.Trim())) + Strings.coa() + TimeSpanParser.ayj(Strings.cnm(), SimpleSearchFileNameEnabled)
-            + Strings.cob() + TimeSpanParser.ayj(SimpleSearchFromDateTime) + Strings.coa() + TimeSpanParser.ayj(Strings.cno(), SimpleSearchUseFromDateTime)
-            + Strings.coc() + TimeSpanParser.ayj(SimpleSearchToDateTime) + Strings.coa() + TimeSpanParser.ayj(Strings.cns(), SimpleSearchUseToLength) + Strings.coa() + TimeSpanParser.ayj(Strings.cnt(), SimpleSearchFromLength) + Strings.coa() + TimeSpanParser.ayj(Strings.cnq(), SimpleSearchUseFromLength) + Strings.coa() + TimeSpanParser.ayj(Strings.cnr(), SimpleSearchToLength) + Strings.coa() + TimeSpanParser.ayq(Strings.cnu(), SimpleSearchLengthUnits) + Strings.coa() + TimeSpanParser.ayj(Strings.cnv(), SimpleSearch) + Strings.coa() + TimeSpanParser.ayj(Strings.cnw(), SimpleSearchFileFolderEnabled) + Strings.coa() + TimeSpanParser.ayq(Strings.cnx(), Enum.Format(typeof(ResultColumns), VisibleResultColumns, Strings.cnz())) + Strings.coa() + TimeSpanParser.ayj(Strings.cny(), MaxResults);
+            return Strings.bee() + TimeSpanParser.ayq(WindowStateTag, Enum.Format(typeof(FormWindowState), WindowState, Strings.cnz()))
+            + Delimiter + TimeSpanParser.ayq(GeometryTag, MainWindowGeometry.bci()) // Geometry.
+            + Delimiter + TimeSpanParser.ayj(SplashScreenTag, ShowSplashScreen) + Delimiter + TimeSpanParser.ayj(EnableTooltipsTag, EnableTooltips) + Delimiter + TimeSpanParser.ayj(EnableSoundsTag, EnableSounds) + Delimiter + TimeSpanParser.ayj(AskToCloseTag, AskToClose)
+            + Delimiter + TimeSpanParser.ayj(AskToRemoveTag, AskToRemove) + Delimiter + TimeSpanParser.ayj(ShowSampleQueriesTag, ShowSampleQueries) + Delimiter + TimeSpanParser.ayq(FontSizeTag, TimeSpanParser.ayj(FontSize)) + Delimiter + TimeSpanParser.ayj(SearchPanelHeightTag, SearchPanelHeight)
+            + Delimiter + TimeSpanParser.ayq(LastNamedQueryTag, TimeSpanParser.ayu(LastNamedQuery.Trim())) + Delimiter + TimeSpanParser.ayj(ShowFindBarTag, ShowFindBarInSearchHelp) + Delimiter + TimeSpanParser.ayj(SearchHelpMatchCaseTag, SearchHelpMatchCase) + Delimiter + TimeSpanParser.ayj(MatchAnyTag, MatchAny)
+            + Delimiter + TimeSpanParser.ayq(FileNameTag, TimeSpanParser.ayu(SimpleSearchFileName.Trim()))
+            + Delimiter + TimeSpanParser.ayq(FileFolderTag, TimeSpanParser.ayu(SimpleSearchFileFolder.Trim())) + Delimiter + TimeSpanParser.ayj(Strings.cnm(), SimpleSearchFileNameEnabled)
+            + Delimiter + TimeSpanParser.ayq(FromDateTimeTag, TimeSpanParser.ayj(SimpleSearchFromDateTime)) + Delimiter + TimeSpanParser.ayj(UseFromDateTimeTag, SimpleSearchUseFromDateTime)
+            + Delimiter + TimeSpanParser.ayq(ToDateTimeTag, TimeSpanParser.ayj(SimpleSearchToDateTime)) + Delimiter + TimeSpanParser.ayj(UseToLengthTag, SimpleSearchUseToLength) + Delimiter + TimeSpanParser.ayj(FromLengthTag, SimpleSearchFromLength) + Delimiter + TimeSpanParser.ayj(UseFromLengthTag, SimpleSearchUseFromLength) + Delimiter + TimeSpanParser.ayj(ToLengthTag, SimpleSearchToLength) + Delimiter + TimeSpanParser.ayq(LengthUnitsTag, SimpleSearchLengthUnits) + Delimiter + TimeSpanParser.ayj(SimpleSearchTag, SimpleSearch) + Delimiter + TimeSpanParser.ayj(Strings.cnw(), SimpleSearchFileFolderEnabled) + Delimiter + TimeSpanParser.ayq(VisibleColumnsTag, Enum.Format(typeof(ResultColumns), VisibleResultColumns, Strings.cnz())) + Delimiter + TimeSpanParser.ayj(MaxResultsTag, MaxResults);
         }
     }
 }

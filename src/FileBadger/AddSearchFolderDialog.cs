@@ -38,7 +38,7 @@ namespace FileBadger
 
         public void ApplyProgramSettings()
         {
-            tooltip.Active = Session.CurrentSettings.ShowToolTips;
+            tooltip.Active = Session.CurrentSettings.EnableTooltips;
         }
 
         /// <summary>

@@ -257,7 +257,7 @@ namespace FileBadger
                 FileEntry fsi = _Results.items[e.RowIndex];
                 if (e.ColumnIndex == _NumberColumnIndex) e.ToolTipText = fsi.rootFolder.FolderPath;
                 else if (e.ColumnIndex == _SizeColumnIndex) e.ToolTipText = fsi.size.ToString(Strings.SizeFormat()) + Strings.FileSizeSuffix();
-                else if (e.ColumnIndex == _AttributesColumnIndex) e.ToolTipText = Formatting.AttributesToString(fsi.attributes);
+                else if (e.ColumnIndex == _AttributesColumnIndex) e.ToolTipText = Formatting.FormatAttributes(fsi.attributes);
             }
 
             base.OnCellToolTipTextNeeded(e);
@@ -507,9 +507,9 @@ namespace FileBadger
         {
             int columnWidth = 0;
 
-            // ShownResultColumns is a flag set; a hidden column contributes zero width to the
+            // VisibleResultColumns is a flag set; a hidden column contributes zero width to the
             // fixed total.
-            bool isConfiguredVisible = (Session.CurrentSettings.ShownResultColumns & resultColumn) != 0;
+            bool isConfiguredVisible = (Session.CurrentSettings.VisibleResultColumns & resultColumn) != 0;
             if (isConfiguredVisible) columnWidth = Columns[columnIndex].Width = width;
             Columns[columnIndex].Visible = isConfiguredVisible;
 

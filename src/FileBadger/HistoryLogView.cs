@@ -49,7 +49,7 @@ namespace FileBadger
                 {
                     this.DiagLoggingRichTextBox.AppendLog(message);
                 }
-                Session.AddLogMessageHandler(new System.EventHandler<LogMessageEventArgs>(this._newLogMessageHandler));
+                Session.AddStatusChangedHandler(new System.EventHandler<LogMessageEventArgs>(this._newLogMessageHandler));
             }
             // Redraw was suspended so that a long history is painted once, not once per line.
             this.DiagLoggingRichTextBox.ResumeRedraw();
@@ -60,12 +60,20 @@ namespace FileBadger
             this.DiagLoggingRichTextBox.ScrollToCaret();
         }
 
+        /// <summary>
+        /// Sets the strings known only once the session runs: the log file's path.
+        /// </summary>
+        private void _setControlStrings()
+        {
+            this.loggingWindowTooltip.SetToolTip(this.AppLogFileNameLabel, Session.LogFilePath);
+        }
+
         private void _loggingWindowClosed(object sender, FormClosedEventArgs eventArgs)
         {
             // A new delegate for the same method on the same instance compares equal, so this
             // removes the handler added at load. Without it the session would keep calling into a
             // closed form.
-            Session.RemoveLogMessageHandler(new System.EventHandler<LogMessageEventArgs>(this._newLogMessageHandler));
+            Session.RemoveStatusChangedHandler(new System.EventHandler<LogMessageEventArgs>(this._newLogMessageHandler));
         }
 
         /// <summary>
@@ -73,7 +81,7 @@ namespace FileBadger
         /// </summary>
         internal override void RefreshActiveState()
         {
-            this.loggingWindowTooltip.Active = Session.CurrentSettings.GuiEnabled;
+            this.loggingWindowTooltip.Active = Session.CurrentSettings.EnableTooltips;
         }
 
         private void _newLogMessageHandler(object sender, LogMessageEventArgs changeMessageListData)

@@ -20,7 +20,7 @@ namespace FileBadger
         public RenameDialog()
         {
             InitializeComponent();
-            Formatting.axr(this);
+            Formatting.ApplyProgramColors(this);
         }
 
         // The name the item currently has.

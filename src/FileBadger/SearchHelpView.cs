@@ -63,22 +63,22 @@ namespace FileBadger
             Formatting.LoadRichTextDocument(richTextBox, Strings.Get("URIEmbeddedHelpRTF"));
             // Divides the stored size by 8.25 to get a zoom factor; for example, a stored 16.5
             // gives a factor of 2.
-            richTextBox.ZoomFactor = Session.CurrentSettings.HelpZoomFactor / 8.25f;
-            if (Session.CurrentSettings.IsHelpSearchPanelVisible)
+            richTextBox.ZoomFactor = Session.CurrentSettings.FontSize / 8.25f;
+            if (Session.CurrentSettings.ShowFindBarInSearchHelp)
             {
                 ToggleFindPanel(true);
             }
-            matchCaseCheckBox.Checked = Session.CurrentSettings.IsHelpSearchMatchCase;
+            matchCaseCheckBox.Checked = Session.CurrentSettings.SearchHelpMatchCase;
         }
 
         internal override void ApplyTooltipSettings()
         {
-            toolTip1.Active = Session.CurrentSettings.IsToolTipsEnabled;
+            toolTip1.Active = Session.CurrentSettings.EnableTooltips;
         }
 
         private void HelpView_FontChanged(object sender, EventArgs e)
         {
-            richTextBox.ZoomFactor = Session.CurrentSettings.HelpZoomFactor / 8.25f;
+            richTextBox.ZoomFactor = Session.CurrentSettings.FontSize / 8.25f;
         }
 
         private void InitializeSystemMenu()
@@ -106,7 +106,7 @@ namespace FileBadger
             textBox.Text = string.Empty;
             panel.Visible = show;
             textBox.Focus();
-            Session.CurrentSettings.IsHelpSearchPanelVisible = show;
+            Session.CurrentSettings.ShowFindBarInSearchHelp = show;
         }
 
         private void HelpView_KeyDown(object sender, KeyEventArgs e)
@@ -254,7 +254,7 @@ namespace FileBadger
 
         private void matchCaseCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            Session.CurrentSettings.IsHelpSearchMatchCase = matchCaseCheckBox.Checked;
+            Session.CurrentSettings.SearchHelpMatchCase = matchCaseCheckBox.Checked;
         }
         /// <summary>
         /// Shows the rich text tooltip at most once, and never while the find panel is open.

@@ -134,7 +134,7 @@ namespace FileBadger.Evaluation
                 {
                     // The limit is checked under the lock because matches are appended to the same
                     // list.
-                    res = (results.items.Count >= Session.CurrentSettings.MaximumResultCount);
+                    res = (results.items.Count >= Session.CurrentSettings.MaxResults);
                 }
             }
 
@@ -162,7 +162,7 @@ namespace FileBadger.Evaluation
 
             // The limit message appears only when the cap was reached by matching, not when the
             // user stopped the scan.
-            if ((driveResultCount >= Session.CurrentSettings.MaximumResultCount) && (!IsTerminationRequested())) Session.LogMessage(Strings.SearchMaxResultsReached(), false);
+            if ((driveResultCount >= Session.CurrentSettings.MaxResults) && (!IsTerminationRequested())) Session.LogMessage(Strings.SearchMaxResultsReached(), false);
 
             Session.LogMessage(Strings.SearchDonePrefix()
                 + (AboveLimits() ? Strings.SearchAbortedText() : Strings.SearchCompletedText()) + Strings.SearchFilesPrefix()
@@ -203,7 +203,7 @@ namespace FileBadger.Evaluation
             }
 
             //Search in files of subdirectory if meta data matches
-            string p = path.Substring(entry.FolderPath.Length).TrimStart('\\');
+            string p = path.Substring(entry.FolderPath.Length).TrimStart(Path.DirectorySeparatorChar);
             FixedVariableResolver folderResolver = new FixedVariableResolver(p);
             // The relative folder path is tested first; if the expression already fails on it, the
             // folder's files are never read.
@@ -222,7 +222,7 @@ namespace FileBadger.Evaluation
                         size = file.Length,
                         fileName = file.Name,
                         rootFolder = entry,
-                        directory = di.FullName.Substring(entry.FolderPath.Length).TrimStart('\\')
+                        directory = di.FullName.Substring(entry.FolderPath.Length).TrimStart(Path.DirectorySeparatorChar)
                     };
 
                 FileVariableResolver fileResolver = new FileVariableResolver(item);
@@ -236,7 +236,7 @@ namespace FileBadger.Evaluation
                     {
                         // Rechecked under the lock so the limit holds even though AboveLimits ran
                         // earlier without it.
-                        if (results.items.Count < Session.CurrentSettings.MaximumResultCount)
+                        if (results.items.Count < Session.CurrentSettings.MaxResults)
                         {
                             results.items.Add(item);
                             entry.SortIndex++;

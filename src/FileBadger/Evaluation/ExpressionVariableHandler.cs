@@ -27,21 +27,21 @@ namespace FileBadger.Evaluation
             field = field.ToLower();
             FileEntry entry = this.m_FileEntry;
             // time/date
-            if (field == Strings.FileLastWriteTimeVariable)
+            if (field == FileLastWriteTimeToken)
             {
                 // File times use the same Unix timestamp conversion as the date constants, so the
                 // two can be compared and subtracted.
                 val = TimeConverter.GetUnixTimestamp(entry.lastWriteTime);
             }
-            else if (field == Strings.FileLastAccessTimeVariable)
+            else if (field == FileLastAccessTimeToken)
             {
                 val = TimeConverter.GetUnixTimestamp(entry.lastAccessTime);
             }
-            else if (field == Strings.FileCreationTimeVariable)
+            else if (field == FileCreationTimeToken)
             {
                 val = TimeConverter.GetUnixTimestamp(entry.creationTime);
             }
-            else if (field == Strings.FileSizeVariable)
+            else if (field == FileSizeToken)
             {
                 // file size
                 val = entry.size;
@@ -71,25 +71,25 @@ namespace FileBadger.Evaluation
             {
                 // some rubbish path
             }
-            if (field == Strings.FileNameVariable)
+            if (field == FileNameToken)
             {
                 strValue = entry.fileName;
             }
-            else if (field == Strings.FilePathVariable)
+            else if (field == FilePathToken)
             {
                 strValue = entry.GetRelativePath();
             }
-            else if (field == Strings.FileFolderVariable)
+            else if (field == FileFolderToken)
             {
                 strValue = entry.directory;
             }
-            else if (field == Strings.FileExtensionVariable)
+            else if (field == FileExtensionToken)
             {
                 strValue = sExtension;
             }
-            else if (field == Strings.FileAttributesVariable)
+            else if (field == FileAttributesToken)
             {
-                strValue = Formatting.AttributeListDisplayString(entry.attributes);
+                strValue = Formatting.FormatAttributes(entry.attributes);
             }
             else
             {
@@ -156,7 +156,7 @@ namespace FileBadger.Evaluation
         {
             string strValue = Strings.Empty;
             variablefield = variablefield.ToLower();
-            if (variablefield == Strings.FileFolderVariable)
+            if (variablefield == FileFolderToken)
             {
                 strValue = this.m_ConstantValue;
             }

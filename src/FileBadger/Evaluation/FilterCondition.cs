@@ -141,7 +141,7 @@ namespace FileBadger.Evaluation
         //
         // Returns:
         //     The text of the condition.
-        internal override string Describe(string text)
+        internal override string Format(string text)
         {
             // The same text prefix is passed to both operands, so it appears twice in the result.
             return this.Left.AppendExpression(text) +

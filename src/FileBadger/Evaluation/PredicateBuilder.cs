@@ -69,7 +69,7 @@ namespace FileBadger.Evaluation
         //     The value of the property.
         internal override string Evaluate(FilterRecord record)
         {
-            return record.__n52971bcba71a75792dbd36ac(this.propertyName);
+            return record.GetStringValue(this.propertyName);
         }
 
         //

@@ -41,10 +41,10 @@ namespace FileBadger.Evaluation
 
             // Each branch below picks a kind of constant by its prefix or suffix, so the order of
             // the checks decides which branch wins when two could match.
-            if (sElement.StartsWith(Strings.DateTimeValuePrefix))
+            if (sElement.StartsWith(DateTimePrefix))
             {
                 // datetime value, date only or date and time
-                string datepart = sElement.Substring(Strings.DateTimeValuePrefix.Length);
+                string datepart = sElement.Substring(DateTimePrefix.Length);
                 DateTime datetimevalue = DateTime.MinValue;
                 try
                 {
@@ -76,7 +76,7 @@ namespace FileBadger.Evaluation
                     throw new EvaluationException(Strings.DateValueInvalid + sElement + Strings.TryHelpSuggestion);
                 }
             }
-            else if (sElement == Strings.NowCommand)
+            else if (sElement == NowToken)
             {
                 // current system time
                 DateTime now = DateTime.Now;
@@ -84,10 +84,10 @@ namespace FileBadger.Evaluation
                 // time zone given.
                 val = TimeConverter.GetUnixTimestamp(now);
             }
-            else if (sElement.StartsWith(Strings.TimeSpanDaysValuePrefix))
+            else if (sElement.StartsWith(DaysPrefix))
             {
                 // timespan value in days
-                string strvalue = sElement.Substring(Strings.TimeSpanDaysValuePrefix.Length);
+                string strvalue = sElement.Substring(DaysPrefix.Length);
                 try
                 {
                     // The number of days is returned as seconds, the same unit as a timestamp
@@ -100,10 +100,10 @@ namespace FileBadger.Evaluation
                     throw new EvaluationException(Strings.TimeSpanValueInvalid + sElement + Strings.TryHelpSuggestion);
                 }
             }
-            else if (sElement.StartsWith(Strings.TimeSpanHoursValuePrefix))
+            else if (sElement.StartsWith(TimeSpanPrefix))
             {
                 // timespan value, the format is picked by the length of the value
-                string tspart = sElement.Substring(Strings.TimeSpanHoursValuePrefix.Length);
+                string tspart = sElement.Substring(TimeSpanPrefix.Length);
                 // Lengths 2, 4 and 6 and anything longer than 7 each select a format. Any other
                 // length leaves the format empty, and that parse is expected to fail into the
                 // error below.
@@ -143,7 +143,7 @@ namespace FileBadger.Evaluation
                 // accepted, and any other base name throws from there.
                 val = GetStringValue(strvalue).Length;
             }
-            else if (sElement.StartsWith(Strings.FileSizeKbValuePrefix) || sElement.StartsWith(Strings.FileSizeMbValuePrefix) || sElement.StartsWith(Strings.FileSizeGbValuePrefix))
+            else if (sElement.StartsWith(KilobytesPrefix) || sElement.StartsWith(MegabytesPrefix) || sElement.StartsWith(GigabytesPrefix))
             {
                 // file size value in kilobytes, megabytes or gigabytes, converted to bytes
                 string strvalue = sElement.Substring(Strings.FileSizeValuePrefix.Length);
@@ -153,12 +153,12 @@ namespace FileBadger.Evaluation
                     // double literal keeps the multiplication in floating point, so large counts
                     // do not overflow int.
                     val = int.Parse(strvalue) * 1024d;
-                    if (sElement.StartsWith(Strings.FileSizeMbValuePrefix))
+                    if (sElement.StartsWith(MegabytesPrefix))
                     {
                         // MB is 1024 * 1024 bytes. For example, 5 gives 5242880.
                         val *= 1024;
                     }
-                    else if (sElement.StartsWith(Strings.FileSizeGbValuePrefix))
+                    else if (sElement.StartsWith(GigabytesPrefix))
                     {
                         // GB multiplies the KB value by 1048576. For example, 1 gives 1073741824.
                         val *= 1024 * 1024;
@@ -194,10 +194,10 @@ namespace FileBadger.Evaluation
         internal static bool IsKnownVariable(string sElement)
         {
             // check the simple ones first
-            string[] arrTextColumns = { Strings.FileNameVariable, Strings.FilePathVariable, Strings.FileFolderVariable, Strings.FileExtensionVariable, Strings.FileAttributesVariable };
+            string[] arrTextColumns = { FileNameToken, FilePathToken, FileFolderToken, FileExtensionToken, FileAttributesToken };
             // This list also holds the prefixes of the constants, so a prefix typed on its own
             // also counts as known.
-            string[] arrDateHeaders = { Strings.FileLastWriteTimeVariable, Strings.FileLastAccessTimeVariable, Strings.FileCreationTimeVariable, Strings.FileSizeVariable, Strings.DateTimeValuePrefix, Strings.NowCommand, Strings.TimeSpanDaysValuePrefix, Strings.TimeSpanHoursValuePrefix, Strings.FileSizeKbValuePrefix, Strings.FileSizeMbValuePrefix, Strings.FileSizeGbValuePrefix };
+            string[] arrDateHeaders = { FileLastWriteTimeToken, FileLastAccessTimeToken, FileCreationTimeToken, FileSizeToken, DateTimePrefix, NowToken, DaysPrefix, TimeSpanPrefix, KilobytesPrefix, MegabytesPrefix, GigabytesPrefix };
 
             bool isValid = arrTextColumns.Contains(sElement);
             if (!isValid)

@@ -1,0 +1,48 @@
+namespace Caching
+{
+    /// <summary>
+    /// The settings of the views, saved as the ViewManager line of the settings file.
+    /// </summary>
+    internal static class UserSettings2
+    {
+        const char Delimiter = ';';
+        const string
+            AppLogShowRealtimeTag = "appLogShowRealtime",
+            DetailedLogStampsTag = "detailedLogStamps";
+
+        // The log window's "real time" check box.
+        internal static bool AppLogShowRealtime = true;
+        // Stamps log lines through DateFormatting.awz.
+        internal static bool bai = false;
+
+        internal static string bak()
+        {
+            return TimeSpanParser.ayj(AppLogShowRealtimeTag, AppLogShowRealtime) + Delimiter + TimeSpanParser.ayj(DetailedLogStampsTag, bai);
+        }
+
+        internal static void bak(string text)
+        {
+            foreach (string part in text.Split(Delimiter))
+            {
+                if (TimeSpanParser.ayj(part, out string tag, out string value))
+                {
+                    if (tag == AppLogShowRealtimeTag)
+                        AppLogShowRealtime = bool.Parse(value);
+                    else if (tag == DetailedLogStampsTag)
+                        bai = bool.Parse(value);
+                }
+            }
+        }
+    }
+
+    [System.Flags]
+    internal enum ResultColumns
+    {
+        FileSize = 1,
+        FileCreationTime = 2,
+        FileLastWriteTime = 4,
+        FileLastAccessTime = 8,
+        FileAttributes = 16,
+        All = FileSize | FileCreationTime | FileLastWriteTime | FileLastAccessTime | FileAttributes
+    }
+}
