@@ -48,6 +48,9 @@ namespace FileBadger.Tests
             ui.IsBackground = true;
             ui.Start();
             Assert.True(ready.Wait(30000), "the main window did not come up");
+            // The splash fades on a UI thread of its own, which under Mono shares the display
+            // connection; the tests begin once it is gone, as a user would.
+            WaitFor(() => SplashScreen.This.IsDisposed);
             Ui(() => Main.folderGrid.ReloadItems());
         }
 
@@ -95,7 +98,15 @@ namespace FileBadger.Tests
             int ticks = 0;
             timer.Tick += (s, e) =>
             {
-                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(match);
+                Form form;
+                try
+                {
+                    form = Application.OpenForms.Cast<Form>().LastOrDefault(match);
+                }
+                catch (InvalidOperationException)
+                {
+                    return; // the splash thread changed the list; look again next tick
+                }
                 if (form == null && ++ticks < 200) return;
                 timer.Stop();
                 timer.Dispose();

@@ -86,7 +86,8 @@ namespace FileBadger.Tests
             domain.SetData("timings", SettingsStore.GetTimingSamples());
             MainForm main = new MainForm();
             domain.SetData("bounds", main.Bounds);
-            main.Shown += (s, e) => AppFixture.When(form => form == main && SettingsStore.GetTimingSamples() != "", form =>
+            // Closes once the splash has faded and saved its timings, so no UI thread outlives the domain.
+            main.Shown += (s, e) => AppFixture.When(form => form == main && SplashScreen.This.IsDisposed, form =>
             {
                 AppFixture.When(AppFixture.IsMessageBox, box => { domain.SetData("asked", true); AppFixture.Answer(box, "Yes"); });
                 main.Bounds = Moved;
