@@ -50,13 +50,15 @@ namespace Caching
         }
 
         /// <summary>
-        /// Opens a file or folder with the desktop's program for it; false when that fails.
+        /// Opens a file or folder with the desktop's program for it, through the same opener as
+        /// the log folder (Mono runs a file given to Process.Start instead of opening it); false
+        /// when that fails.
         /// </summary>
         internal static bool StartItem(string path)
         {
             try
             {
-                Process.Start(path);
+                Process.Start(Localization.Strings.LogViewerProgram, Localization.Strings.LogFileArgumentsPrefix + path + Localization.Strings.LogFileArgumentsSuffix);
                 return true;
             }
             catch (Exception ex)

@@ -202,6 +202,7 @@ namespace FileBadger
             ShowSearchProgress();
             searchButton.Text = "&Search";
             statusLabel.Text = resultGrid.RowCount + " files found";
+            Session.PlayNotificationSound(resultGrid.RowCount > 0);
         }
 
         void ExportResults()

@@ -22,6 +22,9 @@ namespace FileBadger.Tests
         /// A DirectoryScanner over the session's folders, as the main window starts it: the
         /// names found, and the message of its failure report, if any.
         /// </summary>
+        // The number of files the last scan examined.
+        static int examined;
+
         static string[] Scan(string expression, bool matchCase, out string failure)
         {
             DirectoryScanner scanner = new DirectoryScanner();
@@ -33,6 +36,7 @@ namespace FileBadger.Tests
             scanner.Start(expression, matchCase);
             Assert.True(!scanner.IsStarted() || ended.Wait(10000), "the scan did not end");
             failure = reported;
+            examined = scanner.GetDepth();
             lock (results) return results.items.Select(entry => entry.fileName).OrderBy(name => name).ToArray();
         }
 
@@ -85,6 +89,7 @@ namespace FileBadger.Tests
         public void FolderConditionSkipsOtherFoldersAndUsesPathsBelowTheSearchFolder()
         {
             Assert.Equal(new[] { "large.dat", "notes.txt" }, Scan("$filefolder startswith \"sub" + Path.DirectorySeparatorChar + "deep\""));
+            Assert.Equal(2, examined);
             Assert.Equal(new[] { "notes.txt" }, Scan("$filepath endswith \"deeper" + Path.DirectorySeparatorChar + "notes.txt\""));
         }
 
