@@ -15,6 +15,7 @@ namespace FileBadger
     public class BetterGridView : DataGridView
     {
         const char ExportSeparator = '\t';
+        static readonly bool onMono = Type.GetType("Mono.Runtime") != null;
         bool currentCellUpdateEnabled = true;
 
         public BetterGridView()
@@ -105,6 +106,19 @@ namespace FileBadger
             if (currentCellUpdateEnabled)
             {
                 base.OnCurrentCellChanged(e);
+            }
+        }
+
+        /// <summary>
+        /// Mono raises no content double click for a text cell; there a double click on the cell
+        /// stands for it.
+        /// </summary>
+        protected override void OnCellDoubleClick(DataGridViewCellEventArgs e)
+        {
+            base.OnCellDoubleClick(e);
+            if (onMono && e.RowIndex >= 0 && e.ColumnIndex >= 0 && Columns[e.ColumnIndex] is DataGridViewTextBoxColumn)
+            {
+                OnCellContentDoubleClick(e);
             }
         }
 
