@@ -137,7 +137,7 @@ namespace FileBadger
         {
             try
             {
-                Process.Start(e.LinkText);
+                Process.Start(Strings.LogViewerProgram, Strings.LogFileArgumentsPrefix + e.LinkText + Strings.LogFileArgumentsSuffix);
             }
             catch (System.Exception)
             {
