@@ -42,11 +42,11 @@ namespace Caching
         }
 
         /// <summary>
-        /// Applies the program's appearance setting, its font size, to a window.
+        /// Applies the program's appearance setting, its font size, to a window or control.
         /// </summary>
-        internal static void ApplyProgramColors(Form form)
+        internal static void ApplyProgramColors(Control control)
         {
-            form.Font = new Font(form.Font.FontFamily, Session.CurrentSettings.FontSize);
+            control.Font = new Font(control.Font.FontFamily, Session.CurrentSettings.FontSize);
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -71,7 +70,7 @@ namespace FileBadger
 
         internal void SetFont()
         {
-            Font = new Font(Font.FontFamily, Session.CurrentSettings.FontSize);
+            Formatting.ApplyProgramColors(this);
         }
 
         internal void AddRows(int count)
