@@ -42,13 +42,11 @@ namespace FileBadger
         }
 
         /// <summary>
-        /// The OK button carries DialogResult.OK, so the form would close after its click handler.
-        /// Resetting it to None keeps the dialog open while the error is shown.
+        /// Shows the error over the dialog, which stays open with its text: the OK button carries
+        /// no DialogResult, and OnClickOk sets OK only for a folder that passes.
         /// </summary>
         private void DisplayError(string errMsg)
         {
-            //Do not exit the dialog.
-            DialogResult = DialogResult.None;
             MainForm.Messages.Show(this, errMsg, MessageBoxIcon.Hand, false);
 
             // Give focus to the search folder text box.
@@ -88,13 +86,14 @@ namespace FileBadger
             string str1 = txtSearchFolder.Text.Trim();
             SearchPath searchPath = new SearchPath();
 
-            // The entry is added and settings are saved only when validation passes. On failure,
-            // DisplayError has already kept the dialog open.
+            // The entry is added, settings are saved and the dialog closes only when validation
+            // passes. On failure, DisplayError has shown why and the dialog stays open.
             if (this.IsSearchFolderValud(str1))
             {
                 searchPath.FolderPath = str1;
                 Session.AddEntry(searchPath);
                 Session.SaveSettings();
+                DialogResult = DialogResult.OK;
             }
         }
 
@@ -186,7 +185,6 @@ namespace FileBadger
             // btnOk
             // 
             this.btnOk.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
-            this.btnOk.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOk.Location = new System.Drawing.Point(232, 57);
             this.btnOk.Name = Localization.Strings.cpv();
             this.btnOk.Size = new System.Drawing.Size(75, 23);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -48,31 +49,37 @@ namespace FileBadger.Tests
         {
             string added = Path.Combine(app.Root, "added");
             Directory.CreateDirectory(added);
-            int messages = 0;
-            bool openAfterErrors = false, pickerShown = false;
+            int messages = 0, openAfterErrors = 0;
+            bool pickerShown = false;
+            Queue<string> refused = new Queue<string>(new[] { "", Path.Combine(app.Root, "missing"), app.Tree });
+            Action<Form> enter = null;
+            enter = dialog =>
+            {
+                TextBox text = AppFixture.Find<TextBox>(dialog, Strings.cvx());
+                if (refused.Count > 0)
+                {
+                    string wrong = refused.Dequeue();
+                    text.Text = wrong;
+                    AppFixture.When(AppFixture.IsMessageBox, box => { messages++; AppFixture.Answer(box, "OK"); });
+                    AppFixture.Find<Button>(dialog, Strings.cpv()).PerformClick();
+                    // Once the dialog's modal loop has run on, it must still be shown, with its text.
+                    AppFixture.When(form => form == dialog, shown => { if (shown.Visible && text.Text == wrong) openAfterErrors++; enter(shown); });
+                    return;
+                }
+                AppFixture.When(form => form.GetType().Name == "DialogForm", picker => { pickerShown = true; picker.Close(); });
+                AppFixture.Find<Button>(dialog, Strings.cvy()).PerformClick();
+                text.Text = added;
+                AppFixture.Find<Button>(dialog, Strings.cpv()).PerformClick();
+            };
             app.Ui(() =>
             {
-                AppFixture.When(form => form is AddSearchFolderDialog, dialog =>
-                {
-                    TextBox text = AppFixture.Find<TextBox>(dialog, Strings.cvx());
-                    foreach (string wrong in new[] { "", Path.Combine(app.Root, "missing"), app.Tree })
-                    {
-                        text.Text = wrong;
-                        AppFixture.When(AppFixture.IsMessageBox, box => { messages++; AppFixture.Answer(box, "OK"); });
-                        AppFixture.Find<Button>(dialog, Strings.cpv()).PerformClick();
-                    }
-                    openAfterErrors = dialog.Visible;
-                    AppFixture.When(form => form.GetType().Name == "DialogForm", picker => { pickerShown = true; picker.Close(); });
-                    AppFixture.Find<Button>(dialog, Strings.cvy()).PerformClick();
-                    text.Text = added;
-                    AppFixture.Find<Button>(dialog, Strings.cpv()).PerformClick();
-                });
+                AppFixture.When(form => form is AddSearchFolderDialog, enter);
                 Main.AddFolder();
             });
             try
             {
                 Assert.Equal(3, messages);
-                Assert.True(openAfterErrors);
+                Assert.Equal(3, openAfterErrors);
                 Assert.True(pickerShown);
                 Assert.Equal(new[] { app.Tree, added }, Folders());
                 Assert.Equal(2, app.Ui(() => Main.folderGrid.RowCount));
@@ -80,7 +87,7 @@ namespace FileBadger.Tests
             }
             finally
             {
-                Session.RemoveEntry(Session.GetEntriesSnapshot().Single(entry => entry.FolderPath == added));
+                foreach (SearchPath entry in Session.GetEntriesSnapshot().Where(entry => entry.FolderPath == added)) Session.RemoveEntry(entry);
                 app.Ui(() => Main.folderGrid.ReloadItems());
             }
         }
