@@ -18,13 +18,13 @@ namespace FileBadger.Tests
             this.app = app;
         }
 
+        // The number of files the last scan examined.
+        static int examined;
+
         /// <summary>
         /// A DirectoryScanner over the session's folders, as the main window starts it: the
         /// names found, and the message of its failure report, if any.
         /// </summary>
-        // The number of files the last scan examined.
-        static int examined;
-
         static string[] Scan(string expression, bool matchCase, out string failure)
         {
             DirectoryScanner scanner = new DirectoryScanner();
