@@ -85,7 +85,7 @@ namespace FileBadger.Evaluation
 
         internal override string Format(string prefix)
         {
-            return this.left.Format(prefix) + Strings.bhd() + Token.KindName(op) + Strings.bhd() + this.right.Format(prefix);
+            return this.left.Format(prefix) + Strings.bhd() + Token.KindName(op) + Strings.bhd() + this.right.Format(Strings.bee());
         }
 
 		/// <summary>
@@ -143,7 +143,7 @@ namespace FileBadger.Evaluation
 
         internal override string Format(string prefix)
         {
-            return prefix + Strings.bhd() + this.value;
+            return prefix + Strings.bhd() + this.value.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
     }
@@ -239,7 +239,7 @@ namespace FileBadger.Evaluation
 
         internal override string Format(string prefix)
         {
-            return prefix + Strings.bhd() + Token.KindName(op) + Strings.bhd() + operand.Format(prefix);
+            return prefix + Strings.bhd() + Token.KindName(op) + Strings.bhd() + operand.Format(Strings.bee());
         }
     }
 }

@@ -43,17 +43,27 @@ namespace Caching
                 return;
             }
             bool windowHasFocus = FileBadger.MainForm.abp();
-            // Redraw is suspended only when the window lacks focus, and the saved selection and
-            // scroll are restored afterward.
+            // Redraw is suspended only when the window lacks focus; either way the selection and
+            // scroll are saved first and restored afterward.
             if (!windowHasFocus)
             {
                 SuspendRedraw();
+            }
+            else
+            {
+                selectionLength = SelectionLength;
+                SendMessage(Handle, EM_GETSCROLLPOS, 0, ref scrollPosition);
             }
             AppendText(text + Strings.cod());
             ScrollToCaret();
             if (!windowHasFocus)
             {
                 ResumeRedraw();
+            }
+            else
+            {
+                Select(start, selectionLength);
+                SendMessage(Handle, EM_SETSCROLLPOS, 0, ref scrollPosition);
             }
         }
         internal void SuspendRedraw()

@@ -157,6 +157,8 @@ namespace Caching
                     // several threads log at once.
                     lock (LogWriter)
                     {
+                        // Shutdown may have closed the writer while this thread waited for it.
+                        if (!logEnabled) return;
                         logLines.Add(line);
                         LogWriter.WriteLine(line);
                         // Flushing every line keeps the file complete if the process ends without
@@ -391,10 +393,14 @@ namespace Caching
                 // This last line is written before logEnabled is cleared, otherwise it would be
                 // dropped.
                 LogMessage(Strings.cms(), false);
-                logEnabled = false;
-                LogWriter.Close();
-                // Nulled so later LogMessage calls skip the closed writer.
-                LogWriter = null;
+                // Under the writer's lock, so a line another thread is writing is finished first.
+                lock (LogWriter)
+                {
+                    logEnabled = false;
+                    LogWriter.Close();
+                    // Nulled so later LogMessage calls skip the closed writer.
+                    LogWriter = null;
+                }
             }
         }
 

@@ -365,15 +365,17 @@ namespace Caching
         }
 
         /// <summary>
-        /// There is no precedence: the first operand joins with everything to its right, so
-        /// operators group right to left. "2*3+4" gives 2*(3+4) = 14, and "8-2-1" gives 8-(2-1) =
-        /// 7.
+        /// '*' and '/' bind tighter than '+' and '-', and operators of one level group left to
+        /// right: "2*3+4" gives (2*3)+4 = 10, and "8-2-1" gives (8-2)-1 = 5. sum holds the terms
+        /// joined so far, sumOp the '+' or '-' that joins it to the term in expr.
         /// </summary>
         internal static Expression ParseArithmetic(List<Token> tokens)
         {
             Expression expr = ParseOperand(tokens);
+            Expression sum = null;
+            TokenKind2 sumOp = TokenKind2.Plus;
 
-            if (expr != null && tokens.Count > 0)
+            while (expr != null && tokens.Count > 0)
             {
                 TokenKind2 typ = tokens[0].Kind;
                 if (IsArithmeticOperator(typ))
@@ -381,10 +383,19 @@ namespace Caching
                     // Remove finds the first element equal to tokens[0]. Token does not override
                     // Equals, so this is that same instance.
                     tokens.Remove(tokens[0]);
-                    Expression rest = ParseArithmetic(tokens);
+                    Expression rest = ParseOperand(tokens);
                     if (rest != null)
                     {
-                        expr = new Arithmetic(expr, typ, rest);
+                        if (typ == TokenKind2.Multiply || typ == TokenKind2.Divide)
+                        {
+                            expr = new Arithmetic(expr, typ, rest);
+                        }
+                        else
+                        {
+                            sum = sum == null ? expr : new Arithmetic(sum, sumOp, expr);
+                            sumOp = typ;
+                            expr = rest;
+                        }
                     }
                     else
                     { 
@@ -399,7 +410,7 @@ namespace Caching
                 }
             }
 
-            return expr;
+            return sum == null ? expr : new Arithmetic(sum, sumOp, expr);
         }
 
         private static Expression ParseOperand(List<Token> tokens)
@@ -411,12 +422,11 @@ namespace Caching
                 return operand;
             }
 
-            // A leading minus negates the whole arithmetic that follows, not just the next
-            // operand. "-2+3" gives -(2+3) = -5.
+            // A leading minus negates the next operand alone. "-2+3" gives (-2)+3 = 1.
             if (tokens[0].Kind == TokenKind2.Minus)
             {
                 tokens.Remove(tokens[0]);
-                Expression rest = ParseArithmetic(tokens);
+                Expression rest = ParseOperand(tokens);
                 if (rest == null) 
                 { 
                     ThrowError(Strings.bpv(), tokens); 
@@ -468,9 +478,9 @@ namespace Caching
             }
             else if (tokens[0].Kind == TokenKind2.Number)
             {
-				// double.Parse uses the current culture. It throws FormatException, not
-				// EvaluationException, for a token like "." or "1.2.3".
-				operand = new Constant(double.Parse(tokens[0].Value));
+				// The dot is the decimal point whatever the culture. double.Parse throws
+				// FormatException, not EvaluationException, for a token like "." or "1.2.3".
+				operand = new Constant(double.Parse(tokens[0].Value, System.Globalization.CultureInfo.InvariantCulture));
                 tokens.Remove(tokens[0]);
             }
             else

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Caching;
@@ -124,6 +125,23 @@ namespace FileBadger.Tests
         internal static void Answer(Form messageBox, string button)
         {
             messageBox.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick();
+        }
+
+        [DllImport("libX11")] static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11")] static extern IntPtr XDefaultRootWindow(IntPtr display);
+        [DllImport("libX11")] static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+        [DllImport("libX11")] static extern int XChangeProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr type, int format, int mode, ref IntPtr data, int count);
+        [DllImport("libX11")] static extern int XCloseDisplay(IntPtr display);
+
+        /// <summary>
+        /// Makes a window the active one, or none, as a window manager would: under Mono,
+        /// Form.ActiveForm follows the root window's _NET_ACTIVE_WINDOW (of type WINDOW, 33).
+        /// </summary>
+        internal static void SetActiveWindow(IntPtr window)
+        {
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            XChangeProperty(display, XDefaultRootWindow(display), XInternAtom(display, "_NET_ACTIVE_WINDOW", false), (IntPtr)33, 32, 0, ref window, 1);
+            XCloseDisplay(display);
         }
 
         internal static T Find<T>(Control parent, string name) where T : Control

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -112,12 +113,25 @@ namespace FileBadger.Tests
         }
 
         [Fact]
-        public void ArithmeticGroupsToTheRightAndTimeSpansReadByLength()
+        public void ArithmeticHasPrecedenceGroupsLeftToRightAndTimeSpansReadByLength()
         {
             FileVariableResolver record = new FileVariableResolver(new FileEntry { fileName = "a" });
-            Assert.Equal(14, Parser.ParseExpression("2*3+4").Evaluate(record));
-            Assert.Equal(-5, Parser.ParseExpression("-2+3").Evaluate(record));
+            Assert.Equal(10, Parser.ParseExpression("2*3+4").Evaluate(record));
+            Assert.Equal(14, Parser.ParseExpression("2+3*4").Evaluate(record));
+            Assert.Equal(5, Parser.ParseExpression("8-2-1").Evaluate(record));
+            Assert.Equal(2, Parser.ParseExpression("8/2/2").Evaluate(record));
+            Assert.Equal(1, Parser.ParseExpression("-2+3").Evaluate(record));
             Assert.Equal(20, Parser.ParseExpression("(2+3)*4").Evaluate(record));
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(3, Parser.ParseExpression("1.5*2").Evaluate(record));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.Equal(3900, Parser.ParseExpression("$timespan.15").Evaluate(record));
             Assert.Equal(3690, Parser.ParseExpression("$timespan.1130").Evaluate(record));
             Assert.Equal(86400 + 7200 + 180, Parser.ParseExpression("$timespan.010203").Evaluate(record));
