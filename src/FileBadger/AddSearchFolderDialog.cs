@@ -56,9 +56,10 @@ namespace FileBadger
         private bool IsSearchFolderValud(string rootFolder)
         {
             System.Collections.Generic.List<SearchPath> existing = Session.GetEntriesSnapshot();
-            // Trailing backslashes are dropped and case is ignored, so "C:\Data\" matches a stored
-            // "c:\data". Stored paths are lowercased but not trimmed.
-            string targetPath = rootFolder.TrimEnd(new char[] { '\\' }).ToLower();
+            // Trailing separators are dropped from both paths and case is ignored, so "C:\Data\"
+            // matches a stored "c:\data", and "C:\Data" a stored "c:\data\".
+            char[] separators = new char[] { '\\', System.IO.Path.DirectorySeparatorChar };
+            string targetPath = rootFolder.TrimEnd(separators).ToLower();
 
             if (string.IsNullOrEmpty(rootFolder))
             {
@@ -72,7 +73,7 @@ namespace FileBadger
                 return false;
             }
 
-            if (existing.Find((SearchPath search) => targetPath == search.FolderPath.ToLower()) != null)
+            if (existing.Find((SearchPath search) => targetPath == search.FolderPath.TrimEnd(separators).ToLower()) != null)
             {
                 DisplayError(Strings.cvu() + rootFolder + Strings.cvv());
                 return false;
@@ -118,6 +119,7 @@ namespace FileBadger
                 // stays in the box either way.
                 IsSearchFolderValud(txtSearchFolder.Text);
             }
+            cfd.Dispose();
         }
 
         /// <summary>

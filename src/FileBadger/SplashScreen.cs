@@ -255,9 +255,9 @@ namespace FileBadger
 
 			SettingsStore.SetTimingSamples(savedPercentages);
 
-			// If no fade-in ticks were counted, s_savedItemCount is 0 and the division gives
-			// infinity.
-			s_progressIncrement = (1.0 / s_savedItemCount);
+			// A form closed before its first fade-in tick counts as one tick, not as zero, which
+			// would give an infinite rate.
+			s_progressIncrement = (1.0 / Math.Max(1, s_savedItemCount));
 
 			SettingsStore.SetTimingRate(s_progressIncrement.ToString(Localization.Strings.crn(), System.Globalization.NumberFormatInfo.InvariantInfo));
 		}
@@ -366,6 +366,7 @@ namespace FileBadger
 							Graphics graphics = panel1.CreateGraphics();
 							Brush brush = new System.Drawing.Drawing2D.LinearGradientBrush(s_progressRect, Color.FromArgb(58, 96, 151), Color.FromArgb(181, 237, 254), System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
 							graphics.FillRectangle(brush, s_progressRect);
+							brush.Dispose();
 							graphics.Dispose();
 						}
 

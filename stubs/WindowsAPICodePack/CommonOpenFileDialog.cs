@@ -7,7 +7,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 {
     public enum CommonFileDialogResult { None, Ok, Cancel }
 
-    public class CommonOpenFileDialog
+    public class CommonOpenFileDialog : IDisposable
     {
         public string InitialDirectory { get; set; }
         public bool RestoreDirectory { get; set; }
@@ -30,6 +30,11 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
                 FileName = dialog.SelectedPath;
                 return CommonFileDialogResult.Ok;
             }
+        }
+
+        // The picker it hands on to is disposed when ShowDialog ends, so nothing is left to free.
+        public void Dispose()
+        {
         }
     }
 }

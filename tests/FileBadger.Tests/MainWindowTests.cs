@@ -51,7 +51,7 @@ namespace FileBadger.Tests
             Directory.CreateDirectory(added);
             int messages = 0, openAfterErrors = 0;
             bool pickerShown = false;
-            Queue<string> refused = new Queue<string>(new[] { "", Path.Combine(app.Root, "missing"), app.Tree });
+            Queue<string> refused = new Queue<string>(new[] { "", Path.Combine(app.Root, "missing"), app.Tree, app.Tree + Path.DirectorySeparatorChar });
             Action<Form> enter = null;
             enter = dialog =>
             {
@@ -78,8 +78,8 @@ namespace FileBadger.Tests
             });
             try
             {
-                Assert.Equal(3, messages);
-                Assert.Equal(3, openAfterErrors);
+                Assert.Equal(4, messages);
+                Assert.Equal(4, openAfterErrors);
                 Assert.True(pickerShown);
                 Assert.Equal(new[] { app.Tree, added }, Folders());
                 Assert.Equal(2, app.Ui(() => Main.folderGrid.RowCount));

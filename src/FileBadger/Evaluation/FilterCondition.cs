@@ -143,10 +143,10 @@ namespace FileBadger.Evaluation
         //     The text of the condition.
         internal override string Format(string text)
         {
-            // The same text prefix is passed to both operands, so it appears twice in the result.
+            // The text so far goes before the left operand only; the right one starts empty.
             return this.Left.AppendExpression(text) +
                 Localization.Strings.bhd() + FilterToken.KindToText(this.Operator) +
-                Localization.Strings.bhd() + this.Right.AppendExpression(text);
+                Localization.Strings.bhd() + this.Right.AppendExpression(Localization.Strings.bee());
         }
 
         //
