@@ -27,12 +27,12 @@ namespace Caching
             string[] parts = (text.Split(Delimiter));
             foreach (string part in parts)
             {
-                if (TimeSpanParser.ayj(part, out string tag, out string value))
+                if (TimeSpanParser.TryParseField(part, out string tag, out string value))
                 {
                     if (tag == IncludedTag)
                     { Included = bool.Parse(value); }
                     else if (tag == PathTag)
-                    { FolderPath = TimeSpanParser.ays(value); }
+                    { FolderPath = TimeSpanParser.DecodeText(value); }
                 }
             }
         }
@@ -42,7 +42,7 @@ namespace Caching
         /// </summary>
         internal string Serialize()
         {
-            return Strings.bee() + TimeSpanParser.ayj(IncludedTag, Included) + Delimiter + TimeSpanParser.ayq(PathTag, TimeSpanParser.ayu(FolderPath));
+            return Strings.bee() + TimeSpanParser.FormatField(IncludedTag, Included) + Delimiter + TimeSpanParser.FormatField(PathTag, TimeSpanParser.EncodeText(FolderPath));
         }
     }
 }

@@ -315,7 +315,7 @@ namespace Caching
             FileBadger.SplashScreen.DataPath = GetProgramFolder();
             if (CurrentSettings.ShowSplashScreen)
             {
-                FileBadger.SplashScreen.ShowSplashScreen(CurrentSettings.MainWindowGeometry.bcf);
+                FileBadger.SplashScreen.ShowSplashScreen(CurrentSettings.MainWindowGeometry.Location);
             }
             FileBadger.SplashScreen.SetStatus(Strings.cmh());
         }
@@ -336,20 +336,20 @@ namespace Caching
                         {
                             // newVersion stays true unless the stored version equals the current
                             // one.
-                            if (TimeSpanParser.ayl(line, FileVersionTag) == Formatting.axu().ToString()) newVersion = false;
+                            if (TimeSpanParser.AfterPrefix(line, FileVersionTag) == Formatting.axu().ToString()) newVersion = false;
                         }
                         else if (line.StartsWith(ProgramSettingsTag))
                         {
                             // If this section appears twice, the last one wins.
-                            CurrentSettings = new UserSettings(TimeSpanParser.ayl(line, ProgramSettingsTag));
+                            CurrentSettings = new UserSettings(TimeSpanParser.AfterPrefix(line, ProgramSettingsTag));
                         }
                         else if (line.StartsWith(ViewManagerTag))
                         {
-                            UserSettings2.bak(TimeSpanParser.ayl(line, ViewManagerTag));
+                            UserSettings2.bak(TimeSpanParser.AfterPrefix(line, ViewManagerTag));
                         }
                         else if (line.StartsWith(SearchFolderTag))
                         {
-                            string entry = TimeSpanParser.ayl(line, SearchFolderTag);
+                            string entry = TimeSpanParser.AfterPrefix(line, SearchFolderTag);
                             // Entries are added in file order, which is the saved list order.
                             entries.Add(new SearchPath(entry));
                         }

@@ -13,25 +13,25 @@ namespace Caching
     {
         const char Separator = '=';
 
-        internal static string ayq(string tag, string text)
+        internal static string FormatField(string tag, string text)
         {
             return tag + Separator + text;
         }
 
-        internal static string ayj(string tag, bool value)
+        internal static string FormatField(string tag, bool value)
         {
-            return ayq(tag, value.ToString());
+            return FormatField(tag, value.ToString());
         }
 
-        internal static string ayj(string tag, int value)
+        internal static string FormatField(string tag, int value)
         {
-            return ayq(tag, value.ToString(CultureInfo.InvariantCulture));
+            return FormatField(tag, value.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
         /// Splits a field at its first separator; false for a part that has none.
         /// </summary>
-        internal static bool ayj(string part, out string tag, out string value)
+        internal static bool TryParseField(string part, out string tag, out string value)
         {
             int index = part.IndexOf(Separator);
             tag = index < 0 ? null : part.Substring(0, index);
@@ -39,38 +39,38 @@ namespace Caching
             return index >= 0;
         }
 
-        internal static string ayj(float value)
+        internal static string FormatFloat(float value)
         {
             return value.ToString("R", CultureInfo.InvariantCulture);
         }
 
-        internal static float ayn(string text)
+        internal static float ParseFloat(string text)
         {
             return float.Parse(text, CultureInfo.InvariantCulture);
         }
 
-        internal static string ayj(DateTime value)
+        internal static string FormatDateTime(DateTime value)
         {
             return value.ToString("o", CultureInfo.InvariantCulture);
         }
 
-        internal static DateTime ayj(string text)
+        internal static DateTime ParseDateTime(string text)
         {
             return DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
         }
 
-        internal static string ayu(string text)
+        internal static string EncodeText(string text)
         {
             return Uri.EscapeDataString(text);
         }
 
-        internal static string ays(string text)
+        internal static string DecodeText(string text)
         {
             return Uri.UnescapeDataString(text);
         }
 
         // The rest of a line after its section prefix.
-        internal static string ayl(string line, string prefix)
+        internal static string AfterPrefix(string line, string prefix)
         {
             return line.Substring(prefix.Length);
         }

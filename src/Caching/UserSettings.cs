@@ -51,7 +51,7 @@ namespace Caching
         /// <summary>
         /// Default window size 788x770 at 100,100 on first run.
         /// </summary>
-        internal ee MainWindowGeometry = new ee(new Size(788, 770), new Point(100, 100));
+        internal WindowGeometry MainWindowGeometry = new WindowGeometry(new Size(788, 770), new Point(100, 100));
         #endregion
 
         // Default font sizes.
@@ -112,13 +112,13 @@ namespace Caching
             string[] parts = (text.Split(Delimiter));
             foreach (string part in parts)
             {
-                if (TimeSpanParser.ayj(part, out string tag, out string value))
+                if (TimeSpanParser.TryParseField(part, out string tag, out string value))
                 {
                     // Main-form state parameters.
                     if (tag == WindowStateTag)
                         WindowState = (FormWindowState)Enum.Parse(typeof(FormWindowState), value);
                     else if (tag == GeometryTag)
-                        MainWindowGeometry = new ee(value);
+                        MainWindowGeometry = new WindowGeometry(value);
 
                     // General stuff.
                     else if (tag == SplashScreenTag)
@@ -132,7 +132,7 @@ namespace Caching
                     else if (tag == AskToRemoveTag)
                         AskToRemove = bool.Parse(value);
                     else if (tag == FontSizeTag)
-                        FontSize = TimeSpanParser.ayn(value);
+                        FontSize = TimeSpanParser.ParseFloat(value);
                     else if (tag == SearchPanelHeightTag)
                         SearchPanelHeight = int.Parse(value);
                     else if (tag == ShowSampleQueriesTag)
@@ -140,7 +140,7 @@ namespace Caching
 
                     // Search-term parameters.
                     else if (tag == LastNamedQueryTag)
-                        LastNamedQuery = TimeSpanParser.ays(value).Trim();
+                        LastNamedQuery = TimeSpanParser.DecodeText(value).Trim();
                     else if (tag == ShowFindBarTag)
                         ShowFindBarInSearchHelp = bool.Parse(value);
                     else if (tag == SearchHelpMatchCaseTag)
@@ -150,17 +150,17 @@ namespace Caching
 
                     // Last simple-search terms.
                     else if (tag == FileNameTag)
-                        SimpleSearchFileName = TimeSpanParser.ays(value).Trim();
+                        SimpleSearchFileName = TimeSpanParser.DecodeText(value).Trim();
                     else if (tag == FileFolderTag)
-                        SimpleSearchFileFolder = TimeSpanParser.ays(value).Trim();
+                        SimpleSearchFileFolder = TimeSpanParser.DecodeText(value).Trim();
                     else if (tag == Strings.cnm())
                         SimpleSearchFileNameEnabled = bool.Parse(value);
                     else if (tag == FromDateTimeTag)
-                        SimpleSearchFromDateTime = TimeSpanParser.ayj(value);
+                        SimpleSearchFromDateTime = TimeSpanParser.ParseDateTime(value);
                     else if (tag == UseFromDateTimeTag)
                         SimpleSearchUseFromDateTime = bool.Parse(value);
                     else if (tag == ToDateTimeTag)
-                        SimpleSearchToDateTime = TimeSpanParser.ayj(value);
+                        SimpleSearchToDateTime = TimeSpanParser.ParseDateTime(value);
                     else if (tag == UseFromLengthTag)
                         SimpleSearchUseFromLength = bool.Parse(value);
                     else if (tag == ToLengthTag)
@@ -190,15 +190,15 @@ namespace Caching
         {
             // Text values are encoded before joining, so a value containing ';' does not split a
             // field when read back.
-            return Strings.bee() + TimeSpanParser.ayq(WindowStateTag, Enum.Format(typeof(FormWindowState), WindowState, Strings.cnz()))
-            + Delimiter + TimeSpanParser.ayq(GeometryTag, MainWindowGeometry.bci()) // Geometry.
-            + Delimiter + TimeSpanParser.ayj(SplashScreenTag, ShowSplashScreen) + Delimiter + TimeSpanParser.ayj(EnableTooltipsTag, EnableTooltips) + Delimiter + TimeSpanParser.ayj(EnableSoundsTag, EnableSounds) + Delimiter + TimeSpanParser.ayj(AskToCloseTag, AskToClose)
-            + Delimiter + TimeSpanParser.ayj(AskToRemoveTag, AskToRemove) + Delimiter + TimeSpanParser.ayj(ShowSampleQueriesTag, ShowSampleQueries) + Delimiter + TimeSpanParser.ayq(FontSizeTag, TimeSpanParser.ayj(FontSize)) + Delimiter + TimeSpanParser.ayj(SearchPanelHeightTag, SearchPanelHeight)
-            + Delimiter + TimeSpanParser.ayq(LastNamedQueryTag, TimeSpanParser.ayu(LastNamedQuery.Trim())) + Delimiter + TimeSpanParser.ayj(ShowFindBarTag, ShowFindBarInSearchHelp) + Delimiter + TimeSpanParser.ayj(SearchHelpMatchCaseTag, SearchHelpMatchCase) + Delimiter + TimeSpanParser.ayj(MatchAnyTag, MatchAny)
-            + Delimiter + TimeSpanParser.ayq(FileNameTag, TimeSpanParser.ayu(SimpleSearchFileName.Trim()))
-            + Delimiter + TimeSpanParser.ayq(FileFolderTag, TimeSpanParser.ayu(SimpleSearchFileFolder.Trim())) + Delimiter + TimeSpanParser.ayj(Strings.cnm(), SimpleSearchFileNameEnabled)
-            + Delimiter + TimeSpanParser.ayq(FromDateTimeTag, TimeSpanParser.ayj(SimpleSearchFromDateTime)) + Delimiter + TimeSpanParser.ayj(UseFromDateTimeTag, SimpleSearchUseFromDateTime)
-            + Delimiter + TimeSpanParser.ayq(ToDateTimeTag, TimeSpanParser.ayj(SimpleSearchToDateTime)) + Delimiter + TimeSpanParser.ayj(UseToLengthTag, SimpleSearchUseToLength) + Delimiter + TimeSpanParser.ayj(FromLengthTag, SimpleSearchFromLength) + Delimiter + TimeSpanParser.ayj(UseFromLengthTag, SimpleSearchUseFromLength) + Delimiter + TimeSpanParser.ayj(ToLengthTag, SimpleSearchToLength) + Delimiter + TimeSpanParser.ayq(LengthUnitsTag, SimpleSearchLengthUnits) + Delimiter + TimeSpanParser.ayj(SimpleSearchTag, SimpleSearch) + Delimiter + TimeSpanParser.ayj(Strings.cnw(), SimpleSearchFileFolderEnabled) + Delimiter + TimeSpanParser.ayq(VisibleColumnsTag, Enum.Format(typeof(ResultColumns), VisibleResultColumns, Strings.cnz())) + Delimiter + TimeSpanParser.ayj(MaxResultsTag, MaxResults);
+            return Strings.bee() + TimeSpanParser.FormatField(WindowStateTag, Enum.Format(typeof(FormWindowState), WindowState, Strings.cnz()))
+            + Delimiter + TimeSpanParser.FormatField(GeometryTag, MainWindowGeometry.Serialize()) // Geometry.
+            + Delimiter + TimeSpanParser.FormatField(SplashScreenTag, ShowSplashScreen) + Delimiter + TimeSpanParser.FormatField(EnableTooltipsTag, EnableTooltips) + Delimiter + TimeSpanParser.FormatField(EnableSoundsTag, EnableSounds) + Delimiter + TimeSpanParser.FormatField(AskToCloseTag, AskToClose)
+            + Delimiter + TimeSpanParser.FormatField(AskToRemoveTag, AskToRemove) + Delimiter + TimeSpanParser.FormatField(ShowSampleQueriesTag, ShowSampleQueries) + Delimiter + TimeSpanParser.FormatField(FontSizeTag, TimeSpanParser.FormatFloat(FontSize)) + Delimiter + TimeSpanParser.FormatField(SearchPanelHeightTag, SearchPanelHeight)
+            + Delimiter + TimeSpanParser.FormatField(LastNamedQueryTag, TimeSpanParser.EncodeText(LastNamedQuery.Trim())) + Delimiter + TimeSpanParser.FormatField(ShowFindBarTag, ShowFindBarInSearchHelp) + Delimiter + TimeSpanParser.FormatField(SearchHelpMatchCaseTag, SearchHelpMatchCase) + Delimiter + TimeSpanParser.FormatField(MatchAnyTag, MatchAny)
+            + Delimiter + TimeSpanParser.FormatField(FileNameTag, TimeSpanParser.EncodeText(SimpleSearchFileName.Trim()))
+            + Delimiter + TimeSpanParser.FormatField(FileFolderTag, TimeSpanParser.EncodeText(SimpleSearchFileFolder.Trim())) + Delimiter + TimeSpanParser.FormatField(Strings.cnm(), SimpleSearchFileNameEnabled)
+            + Delimiter + TimeSpanParser.FormatField(FromDateTimeTag, TimeSpanParser.FormatDateTime(SimpleSearchFromDateTime)) + Delimiter + TimeSpanParser.FormatField(UseFromDateTimeTag, SimpleSearchUseFromDateTime)
+            + Delimiter + TimeSpanParser.FormatField(ToDateTimeTag, TimeSpanParser.FormatDateTime(SimpleSearchToDateTime)) + Delimiter + TimeSpanParser.FormatField(UseToLengthTag, SimpleSearchUseToLength) + Delimiter + TimeSpanParser.FormatField(FromLengthTag, SimpleSearchFromLength) + Delimiter + TimeSpanParser.FormatField(UseFromLengthTag, SimpleSearchUseFromLength) + Delimiter + TimeSpanParser.FormatField(ToLengthTag, SimpleSearchToLength) + Delimiter + TimeSpanParser.FormatField(LengthUnitsTag, SimpleSearchLengthUnits) + Delimiter + TimeSpanParser.FormatField(SimpleSearchTag, SimpleSearch) + Delimiter + TimeSpanParser.FormatField(Strings.cnw(), SimpleSearchFileFolderEnabled) + Delimiter + TimeSpanParser.FormatField(VisibleColumnsTag, Enum.Format(typeof(ResultColumns), VisibleResultColumns, Strings.cnz())) + Delimiter + TimeSpanParser.FormatField(MaxResultsTag, MaxResults);
         }
     }
 }

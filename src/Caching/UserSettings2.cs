@@ -17,14 +17,14 @@ namespace Caching
 
         internal static string bak()
         {
-            return TimeSpanParser.ayj(AppLogShowRealtimeTag, AppLogShowRealtime) + Delimiter + TimeSpanParser.ayj(DetailedLogStampsTag, bai);
+            return TimeSpanParser.FormatField(AppLogShowRealtimeTag, AppLogShowRealtime) + Delimiter + TimeSpanParser.FormatField(DetailedLogStampsTag, bai);
         }
 
         internal static void bak(string text)
         {
             foreach (string part in text.Split(Delimiter))
             {
-                if (TimeSpanParser.ayj(part, out string tag, out string value))
+                if (TimeSpanParser.TryParseField(part, out string tag, out string value))
                 {
                     if (tag == AppLogShowRealtimeTag)
                         AppLogShowRealtime = bool.Parse(value);

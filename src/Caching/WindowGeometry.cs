@@ -6,27 +6,27 @@ namespace Caching
     /// <summary>
     /// The main window's size and location, saved as "x,y,width,height".
     /// </summary>
-    internal class ee
+    internal class WindowGeometry
     {
         internal Size Size;
-        internal Point bcf;
+        internal Point Location;
 
-        internal ee(Size size, Point location)
+        internal WindowGeometry(Size size, Point location)
         {
             Size = size;
-            bcf = location;
+            Location = location;
         }
 
-        internal ee(string text)
+        internal WindowGeometry(string text)
         {
             string[] parts = text.Split(',');
-            bcf = new Point(int.Parse(parts[0], CultureInfo.InvariantCulture), int.Parse(parts[1], CultureInfo.InvariantCulture));
+            Location = new Point(int.Parse(parts[0], CultureInfo.InvariantCulture), int.Parse(parts[1], CultureInfo.InvariantCulture));
             Size = new Size(int.Parse(parts[2], CultureInfo.InvariantCulture), int.Parse(parts[3], CultureInfo.InvariantCulture));
         }
 
-        internal string bci()
+        internal string Serialize()
         {
-            return string.Join(",", bcf.X, bcf.Y, Size.Width, Size.Height);
+            return string.Join(",", Location.X, Location.Y, Size.Width, Size.Height);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace FileBadger
             StartPosition = FormStartPosition.Manual;
             // Wide enough for the fixed result columns at the largest font size.
             MinimumSize = new Size(788, 500);
-            Bounds = new Rectangle(Settings.MainWindowGeometry.bcf, Settings.MainWindowGeometry.Size);
+            Bounds = new Rectangle(Settings.MainWindowGeometry.Location, Settings.MainWindowGeometry.Size);
             WindowState = Settings.WindowState;
 
             SplitContainer split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
@@ -321,7 +321,7 @@ namespace FileBadger
             scanner?.Stop();
             Settings.WindowState = WindowState == FormWindowState.Minimized ? FormWindowState.Normal : WindowState;
             Rectangle bounds = WindowState == FormWindowState.Normal ? Bounds : RestoreBounds;
-            Settings.MainWindowGeometry = new ee(bounds.Size, bounds.Location);
+            Settings.MainWindowGeometry = new WindowGeometry(bounds.Size, bounds.Location);
             base.OnFormClosing(e);
         }
 

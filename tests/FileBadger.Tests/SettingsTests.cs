@@ -27,7 +27,7 @@ namespace FileBadger.Tests
             settings.FontSize = UserSettings.FontSizeLarge;
             settings.VisibleResultColumns = ResultColumns.FileSize | ResultColumns.FileAttributes;
             settings.LastNamedQuery = "x;y";
-            settings.MainWindowGeometry = new ee(new Size(800, 600), new Point(-8, 12));
+            settings.MainWindowGeometry = new WindowGeometry(new Size(800, 600), new Point(-8, 12));
             UserSettings2.AppLogShowRealtime = false;
             try
             {
