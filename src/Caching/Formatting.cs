@@ -102,13 +102,13 @@ namespace Caching
         }
 
         // A time stamp for the log file's name.
-        internal static string axt()
+        internal static string LogFileTimeStamp()
         {
             return DateTime.Now.ToString("yyyyMMdd_HHmmss", CultureInfo.InvariantCulture);
         }
 
         // The program's version.
-        internal static Version axu()
+        internal static Version ProgramVersion()
         {
             return Assembly.GetExecutingAssembly().GetName().Version;
         }
@@ -117,13 +117,13 @@ namespace Caching
     internal static class DateFormatting
     {
         // The build time.
-        internal static string awy()
+        internal static string BuildTime()
         {
             return ToDateTimeString(FileBadger.Timestamp.BuildAt.ToLocalTime());
         }
 
         // A log line's detailed time stamp.
-        internal static string awz(DateTime time)
+        internal static string DetailedTimeStamp(DateTime time)
         {
             return time.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
         }

@@ -42,7 +42,7 @@ namespace Caching
                 ScrollToCaret();
                 return;
             }
-            bool windowHasFocus = FileBadger.MainForm.abp();
+            bool windowHasFocus = FileBadger.MainForm.IsMainWindowActive();
             // Redraw is suspended only when the window lacks focus; either way the selection and
             // scroll are saved first and restored afterward.
             if (!windowHasFocus)

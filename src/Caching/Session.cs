@@ -141,7 +141,7 @@ namespace Caching
             }
 
             // Stamp our string with the time and log it, dropping the kind of repeated message caused by threads.
-            string timeStamp = UserSettings2.bai ? DateFormatting.awz(DateTime.Now) : DateTime.Now.ToString(Strings.cls());
+            string timeStamp = ViewSettings.DetailedLogStamps ? DateFormatting.DetailedTimeStamp(DateTime.Now) : DateTime.Now.ToString(Strings.cls());
             // The comparison includes the timestamp, so only identical messages within the same
             // timestamp resolution are dropped.
             string line = timeStamp + Strings.brv() + message;
@@ -245,9 +245,9 @@ namespace Caching
 
         // Beep to report success or a warning, if sounds are enabled or the beep is forced.
         internal static void PlaySuccessSound(bool force = false)
-        { if (force || (CurrentSettings.EnableSounds && !FileBadger.MainForm.abp())) { Console.Beep(800, 200); Console.Beep(1000, 200); } }
+        { if (force || (CurrentSettings.EnableSounds && !FileBadger.MainForm.IsMainWindowActive())) { Console.Beep(800, 200); Console.Beep(1000, 200); } }
         internal static void PlayWarningSound(bool force = false)
-        { if (force || (CurrentSettings.EnableSounds && !FileBadger.MainForm.abp())) { Console.Beep(700, 200); } }
+        { if (force || (CurrentSettings.EnableSounds && !FileBadger.MainForm.IsMainWindowActive())) { Console.Beep(700, 200); } }
         internal static void PlayNotificationSound(bool success, bool force = false)
         { if (success) { PlaySuccessSound(force); } else { PlayWarningSound(force); } }
 
@@ -280,7 +280,7 @@ namespace Caching
             CreateSubfolder(ref exportFolder, Strings.cly());
 
             // Create our log file.
-            LogFilePath = Path.Combine(GetViewFolder(), Strings.clz() + Formatting.axt() + Strings.cma());
+            LogFilePath = Path.Combine(GetViewFolder(), Strings.clz() + Formatting.LogFileTimeStamp() + Strings.cma());
             // Append mode keeps earlier lines if the same log file name is reused.
             LogWriter = new StreamWriter(LogFilePath, true);
             // Set only after the writer opens, so nothing is logged to a null writer.
@@ -308,7 +308,7 @@ namespace Caching
             StartTime = DateTime.Now;
 
             // Dump our configuration to the log file to help us diagnose things.
-            LogMessage(Strings.cmb() + string.Format(Strings.cmc(), Formatting.axu(), GetDebugEnabled() ? Strings.cmd() : string.Empty) + Strings.cme() + DateFormatting.awy() + Strings.cmf(), false);
+            LogMessage(Strings.cmb() + string.Format(Strings.cmc(), Formatting.ProgramVersion(), GetDebugEnabled() ? Strings.cmd() : string.Empty) + Strings.cme() + DateFormatting.BuildTime() + Strings.cmf(), false);
             LogMessage(Strings.cmg() + ca.ajl(), false);
 
             // Must follow LoadSettings, since the splash position comes from the loaded geometry.
@@ -336,7 +336,7 @@ namespace Caching
                         {
                             // newVersion stays true unless the stored version equals the current
                             // one.
-                            if (TimeSpanParser.AfterPrefix(line, FileVersionTag) == Formatting.axu().ToString()) newVersion = false;
+                            if (TimeSpanParser.AfterPrefix(line, FileVersionTag) == Formatting.ProgramVersion().ToString()) newVersion = false;
                         }
                         else if (line.StartsWith(ProgramSettingsTag))
                         {
@@ -345,7 +345,7 @@ namespace Caching
                         }
                         else if (line.StartsWith(ViewManagerTag))
                         {
-                            UserSettings2.bak(TimeSpanParser.AfterPrefix(line, ViewManagerTag));
+                            ViewSettings.Deserialize(TimeSpanParser.AfterPrefix(line, ViewManagerTag));
                         }
                         else if (line.StartsWith(SearchFolderTag))
                         {
@@ -366,9 +366,9 @@ namespace Caching
         internal static void SaveSettings()
         {
             // The version line is written first, ahead of the other sections.
-            var text = FileVersionTag + Formatting.axu();
+            var text = FileVersionTag + Formatting.ProgramVersion();
             text += Environment.NewLine + ProgramSettingsTag + CurrentSettings.Serialize();
-            text += Environment.NewLine + ViewManagerTag + UserSettings2.bak();
+            text += Environment.NewLine + ViewManagerTag + ViewSettings.Serialize();
             // Serialized under the lock so a concurrent move or removal cannot change the list
             // mid-loop.
             lock (entries)

@@ -96,7 +96,7 @@ namespace Caching
         internal bool SimpleSearch = false;
         internal bool SimpleSearchFileFolderEnabled = false;
         // Waits a second before each splash status change; off, and not saved.
-        internal bool ani = false;
+        internal bool DelaySplashStatus = false;
 
         // Last used columns for the results view.
         internal ResultColumns VisibleResultColumns = ResultColumns.All;

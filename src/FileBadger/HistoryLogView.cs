@@ -37,7 +37,7 @@ namespace FileBadger
             this._setControlStrings();
             // This shows when the session started, not the time now.
             this.InternalTextLabel.Text = DateFormatting.ToDisplayString(Session.StartTime);
-            this.AppLogShowRealtimeCheckbox.Checked = UserSettings2.AppLogShowRealtime;
+            this.AppLogShowRealtimeCheckbox.Checked = ViewSettings.AppLogShowRealtime;
             // add all the entries by locking the queue
             this.DiagLoggingRichTextBox.SuspendRedraw();
             // The existing lines are replayed and the handler is added under the same lock. If
@@ -121,7 +121,7 @@ namespace FileBadger
         {
             // The setting is saved each time the box is toggled. The load handler sets the box
             // from the same setting, so loading also writes the setting back.
-            UserSettings2.AppLogShowRealtime = this.AppLogShowRealtimeCheckbox.Checked;
+            ViewSettings.AppLogShowRealtime = this.AppLogShowRealtimeCheckbox.Checked;
         }
 
         protected override void Dispose(bool disposing)

@@ -300,7 +300,7 @@ namespace FileBadger
         #endregion
 
         // True while the main window is the active window.
-        internal static bool abp()
+        internal static bool IsMainWindowActive()
         {
             return Instance != null && ActiveForm == Instance;
         }

@@ -128,12 +128,12 @@ namespace FileBadger
 		}
 
 		/// <summary>
-		/// With the ani setting on and a splash showing, this waits one second before every status
-		/// change.
+		/// With the DelaySplashStatus setting on and a splash showing, this waits one second before
+		/// every status change.
 		/// </summary>
 		public static void SetStatus(string newStatus)
 		{
-			if (Session.CurrentSettings != null && Session.CurrentSettings.ani && s_splashForm != null)
+			if (Session.CurrentSettings != null && Session.CurrentSettings.DelaySplashStatus && s_splashForm != null)
 			{
 				System.Threading.Thread.Sleep(1000);
 			}

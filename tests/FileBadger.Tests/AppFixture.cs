@@ -217,7 +217,7 @@ namespace FileBadger.Tests
 
         internal static string Current()
         {
-            return string.Join(Environment.NewLine, new[] { Session.CurrentSettings.Serialize(), UserSettings2.bak() }.Concat(Session.GetEntriesSnapshot().Select(entry => entry.Serialize())));
+            return string.Join(Environment.NewLine, new[] { Session.CurrentSettings.Serialize(), ViewSettings.Serialize() }.Concat(Session.GetEntriesSnapshot().Select(entry => entry.Serialize())));
         }
     }
 }

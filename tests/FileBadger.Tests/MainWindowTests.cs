@@ -225,15 +225,15 @@ namespace FileBadger.Tests
             // A line that arrives while the main window is active leaves the user's selection.
             app.Ui(() => box.Select(5, 3));
             AppFixture.SetActiveWindow(app.Ui(() => Main.Handle));
-            AppFixture.WaitFor(() => app.Ui(() => MainForm.abp()));
+            AppFixture.WaitFor(() => app.Ui(() => MainForm.IsMainWindowActive()));
             Session.LogMessage("logged while the main window is active", false);
             AppFixture.WaitFor(() => app.Ui(() => box.Text).Contains("logged while the main window is active"));
             AppFixture.SetActiveWindow(IntPtr.Zero);
             Assert.Equal(new[] { 5, 3 }, app.Ui(() => new[] { box.SelectionStart, box.SelectionLength }));
-            AppFixture.WaitFor(() => !app.Ui(() => MainForm.abp()));
+            AppFixture.WaitFor(() => !app.Ui(() => MainForm.IsMainWindowActive()));
 
             app.Ui(() => AppFixture.Find<CheckBox>(log, Strings.AppLogShowRealtimeCheckboxName).Checked = false);
-            Assert.False(UserSettings2.AppLogShowRealtime);
+            Assert.False(ViewSettings.AppLogShowRealtime);
             app.Ui(() => AppFixture.Find<Button>(log, Strings.LogWindowShowHideButtonName).PerformClick());
             Assert.False(app.Ui(() => log.Visible));
             app.Ui(() => Main.ToggleHistoryLog());

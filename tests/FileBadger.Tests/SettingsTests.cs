@@ -28,7 +28,7 @@ namespace FileBadger.Tests
             settings.VisibleResultColumns = ResultColumns.FileSize | ResultColumns.FileAttributes;
             settings.LastNamedQuery = "x;y";
             settings.MainWindowGeometry = new WindowGeometry(new Size(800, 600), new Point(-8, 12));
-            UserSettings2.AppLogShowRealtime = false;
+            ViewSettings.AppLogShowRealtime = false;
             try
             {
                 Assert.Equal(FreshStart.Current(), FreshStart.SaveAndLoad(app));
@@ -39,7 +39,7 @@ namespace FileBadger.Tests
                 settings.ShowSplashScreen = true;
                 settings.FontSize = UserSettings.FontSizeSmall;
                 settings.VisibleResultColumns = ResultColumns.All;
-                UserSettings2.AppLogShowRealtime = true;
+                ViewSettings.AppLogShowRealtime = true;
             }
         }
 

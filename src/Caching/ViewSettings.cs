@@ -3,7 +3,7 @@ namespace Caching
     /// <summary>
     /// The settings of the views, saved as the ViewManager line of the settings file.
     /// </summary>
-    internal static class UserSettings2
+    internal static class ViewSettings
     {
         const char Delimiter = ';';
         const string
@@ -12,15 +12,15 @@ namespace Caching
 
         // The log window's "real time" check box.
         internal static bool AppLogShowRealtime = true;
-        // Stamps log lines through DateFormatting.awz.
-        internal static bool bai = false;
+        // Stamps log lines through DateFormatting.DetailedTimeStamp.
+        internal static bool DetailedLogStamps = false;
 
-        internal static string bak()
+        internal static string Serialize()
         {
-            return TimeSpanParser.FormatField(AppLogShowRealtimeTag, AppLogShowRealtime) + Delimiter + TimeSpanParser.FormatField(DetailedLogStampsTag, bai);
+            return TimeSpanParser.FormatField(AppLogShowRealtimeTag, AppLogShowRealtime) + Delimiter + TimeSpanParser.FormatField(DetailedLogStampsTag, DetailedLogStamps);
         }
 
-        internal static void bak(string text)
+        internal static void Deserialize(string text)
         {
             foreach (string part in text.Split(Delimiter))
             {
@@ -29,7 +29,7 @@ namespace Caching
                     if (tag == AppLogShowRealtimeTag)
                         AppLogShowRealtime = bool.Parse(value);
                     else if (tag == DetailedLogStampsTag)
-                        bai = bool.Parse(value);
+                        DetailedLogStamps = bool.Parse(value);
                 }
             }
         }
