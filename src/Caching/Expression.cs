@@ -24,7 +24,7 @@ namespace FileBadger.Evaluation
     {
         internal Expression left;
         internal Expression right;
-        internal TokenKind2 op;
+        internal NumericTokenKind op;
 
         /// <summary>
         /// Only ParseException becomes an Error result. Any other exception from Matches propagates.
@@ -52,31 +52,31 @@ namespace FileBadger.Evaluation
         /// </summary>
         internal override bool Matches(FilterRecord record)
         {
-            bool flag = false;
+            bool result = false;
 
             switch (op)
             {
-                case TokenKind2.Equal:
-                    flag = this.left.Evaluate(record) == this.right.Evaluate(record);
+                case NumericTokenKind.Equal:
+                    result = this.left.Evaluate(record) == this.right.Evaluate(record);
                     break;
-                case TokenKind2.NotEqual:
-                    flag = this.left.Evaluate(record) != this.right.Evaluate(record);
+                case NumericTokenKind.NotEqual:
+                    result = this.left.Evaluate(record) != this.right.Evaluate(record);
                     break;
-                case TokenKind2.LessThan:
-                    flag = this.left.Evaluate(record) < this.right.Evaluate(record);
+                case NumericTokenKind.LessThan:
+                    result = this.left.Evaluate(record) < this.right.Evaluate(record);
                     break;
-                case TokenKind2.GreaterThan:
-                    flag = this.left.Evaluate(record) > this.right.Evaluate(record);
+                case NumericTokenKind.GreaterThan:
+                    result = this.left.Evaluate(record) > this.right.Evaluate(record);
                     break;
             }
-            return flag;
+            return result;
         }
 
 
         /// <summary>
         /// The parser passes only Equal, NotEqual, LessThan or GreaterThan as typ.
         /// </summary>
-        internal Comparison(Expression leftExpr, TokenKind2 typ, Expression rightExpr)
+        internal Comparison(Expression leftExpr, NumericTokenKind typ, Expression rightExpr)
         {
             this.left = leftExpr;
             this.op = typ;
@@ -91,7 +91,7 @@ namespace FileBadger.Evaluation
 		/// <summary>
 		/// Visits this node, then the left side, then the right side.
 		/// </summary>
-		internal override void Accept(IFilterVisitor visitor)
+		internal override void Accept(FilterVisitor visitor)
 		{
 			base.Accept(visitor);
 			this.left.Accept(visitor);
@@ -103,9 +103,9 @@ namespace FileBadger.Evaluation
     {
         private string variableName = Strings.bsj();
 
-        internal Variable(string att)
+        internal Variable(string name)
         {
-            this.variableName = att;
+            this.variableName = name;
         }
 
         /// <summary>
@@ -131,9 +131,9 @@ namespace FileBadger.Evaluation
     {
         private double value;
 
-        internal Constant(double dbl)
+        internal Constant(double value)
         {
-            this.value = dbl;
+            this.value = value;
         }
 
         internal override double Evaluate(FilterRecord record)
@@ -152,9 +152,9 @@ namespace FileBadger.Evaluation
     {
         private Expression left;
         private Expression right;
-        private TokenKind2 op;
+        private NumericTokenKind op;
 
-        internal Arithmetic(Expression leftExpr, TokenKind2 typ, Expression rightExpr)
+        internal Arithmetic(Expression leftExpr, NumericTokenKind typ, Expression rightExpr)
         {
             this.left = leftExpr;
             this.op = typ;
@@ -166,25 +166,25 @@ namespace FileBadger.Evaluation
         /// </summary>
         internal override double Evaluate(FilterRecord record)
         {
-            double dbl = 0;
+            double result = 0;
 
             switch (op)
             {
-                case TokenKind2.Plus:
-                    dbl = this.left.Evaluate(record) + this.right.Evaluate(record);
+                case NumericTokenKind.Plus:
+                    result = this.left.Evaluate(record) + this.right.Evaluate(record);
                     break;
-                case TokenKind2.Minus:
-                    dbl = this.left.Evaluate(record) - this.right.Evaluate(record);
+                case NumericTokenKind.Minus:
+                    result = this.left.Evaluate(record) - this.right.Evaluate(record);
                     break;
-                case TokenKind2.Multiply:
-                    dbl = this.left.Evaluate(record) * this.right.Evaluate(record);
+                case NumericTokenKind.Multiply:
+                    result = this.left.Evaluate(record) * this.right.Evaluate(record);
                     break;
-                case TokenKind2.Divide:
-                    dbl = this.left.Evaluate(record) / this.right.Evaluate(record);
+                case NumericTokenKind.Divide:
+                    result = this.left.Evaluate(record) / this.right.Evaluate(record);
                     break;
             }
 
-            return dbl;
+            return result;
         }
 
         /// <summary>
@@ -199,7 +199,7 @@ namespace FileBadger.Evaluation
         /// <summary>
         /// Same visit order as Comparison: this node, then left, then right.
         /// </summary>
-        internal override void Accept(IFilterVisitor visitor)
+        internal override void Accept(FilterVisitor visitor)
         {
             base.Accept(visitor);
             this.left.Accept(visitor);
@@ -210,15 +210,15 @@ namespace FileBadger.Evaluation
     internal class UnaryOperation : Expression
     {
         private Expression operand;
-        private TokenKind2 op;
+        private NumericTokenKind op;
 
     /// <summary>
     /// Accepts only Minus or Plus. The parser builds only Minus, and Plus leaves the value
     /// unchanged.
     /// </summary>
-    internal UnaryOperation(Expression inner, TokenKind2 typ)
+    internal UnaryOperation(Expression inner, NumericTokenKind typ)
         {
-            if (typ != TokenKind2.Minus && typ != TokenKind2.Plus)
+            if (typ != NumericTokenKind.Minus && typ != NumericTokenKind.Plus)
             {
                 throw new EvaluationException(Strings.dah());
             }
@@ -230,7 +230,7 @@ namespace FileBadger.Evaluation
         internal override double Evaluate(FilterRecord record)
         {
             double d = this.operand.Evaluate(record);
-            if (this.op == TokenKind2.Minus)
+            if (this.op == NumericTokenKind.Minus)
             {
                 d = -d;
             }

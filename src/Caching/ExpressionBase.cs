@@ -8,20 +8,20 @@ namespace Caching
     /// <summary>
     /// Tokens of the numeric form of an expression.
     /// </summary>
-    internal enum TokenKind2 { Plus, Minus, Multiply, Divide, OpenParen, CloseParen, Equal, NotEqual, LessThan, GreaterThan, Number, Attribute }
+    internal enum NumericTokenKind { Plus, Minus, Multiply, Divide, OpenParen, CloseParen, Equal, NotEqual, LessThan, GreaterThan, Number, Attribute }
 
     /// <summary>
     /// A node of a parsed expression; a visitor sees every node once.
     /// </summary>
     internal abstract class ExpressionBase
     {
-        internal virtual void Accept(IFilterVisitor visitor)
+        internal virtual void Accept(FilterVisitor visitor)
         {
             visitor.Validate(this);
         }
     }
 
-    internal abstract class IFilterVisitor
+    internal abstract class FilterVisitor
     {
         internal abstract void Validate(ExpressionBase expression);
     }

@@ -34,14 +34,14 @@ namespace Caching
         internal static FilterCondition ParseFilter(string expression, bool ignoreCase)
         {
             // Null, empty or whitespace input returns null instead of a condition.
-            FilterCondition db = null;
+            FilterCondition condition = null;
 
             if (!string.IsNullOrWhiteSpace(expression))
             {
                 List<FilterToken> list = new List<FilterToken>();
 
                 Tokenize(expression, list);
-                db = BuildCondition(list, ignoreCase);
+                condition = BuildCondition(list, ignoreCase);
 
                 // BuildCondition clears the list on success, so any token left over means an
                 // error.
@@ -51,7 +51,7 @@ namespace Caching
                 }
             }
 
-            return db;
+            return condition;
         }
 
         //
@@ -70,13 +70,13 @@ namespace Caching
         //     An evaluatable condition.
         private static FilterCondition BuildCondition(List<FilterToken> tokens, bool ignoreCase)
         {
-            FilterCondition db = null;
+            FilterCondition condition = null;
 
             if (tokens.Count > 0)
             {
                 // Test Identity Tool expression syntax.
-                int newCount = 0;   //The number of predicate operators.
-                FilterToken ieToken = null; // The predicate operator token.
+                int operatorCount = 0;   //The number of predicate operators.
+                FilterToken operatorToken = null; // The predicate operator token.
                 int tokenIndex = 0; // The zero-based index of the predicate operator.
 
                 // Scans every token, so a second operator is caught even after the first is found.
@@ -90,37 +90,37 @@ namespace Caching
                         token.Kind == TokenKind.EndsWith ||
                         token.Kind == TokenKind.Matches)
                     {
-                        newCount++;
-                        ieToken = token;
+                        operatorCount++;
+                        operatorToken = token;
                         tokenIndex = i;
                     }
                 }
 
-                if (newCount == 0)
+                if (operatorCount == 0)
                     ThrowError(Localization.Strings.bpo(), tokens);
 
-                if (newCount > 1)
+                if (operatorCount > 1)
                     ThrowError(Localization.Strings.bpp(), tokens);
 
                 // Identity Tool expression is starting to look better...
                 List<FilterToken> value1List = tokens.GetRange(0, tokenIndex); // Token data before the expression operator.
                 List<FilterToken> value2List = tokens.GetRange(tokenIndex + 1, tokens.Count - tokenIndex - 1); // Token data after the expression operator.
 
-                FilterOperand ctx1 = BuildOperand(value1List);
-                FilterOperand ctx2 = BuildOperand(value2List);
+                FilterOperand leftOperand = BuildOperand(value1List);
+                FilterOperand rightOperand = BuildOperand(value2List);
 
-                if (ctx1 == null)
-                    ThrowError(Localization.Strings.bpr() + ieToken.ToString(), tokens);
+                if (leftOperand == null)
+                    ThrowError(Localization.Strings.bpr() + operatorToken.ToString(), tokens);
 
-                if (ctx2 == null)
-                    ThrowError(Localization.Strings.bps() + ieToken.ToString(), tokens);
+                if (rightOperand == null)
+                    ThrowError(Localization.Strings.bps() + operatorToken.ToString(), tokens);
 
                 // Matches needs a quoted right side. It is compiled here, with the case option, so
                 // a bad pattern fails at parse time, not during evaluation.
-                if (ieToken.Kind == TokenKind.Matches)
+                if (operatorToken.Kind == TokenKind.Matches)
                 {
                     LiteralOperand regExRightSide;
-                    if ((regExRightSide = (ctx2 as LiteralOperand)) != null)
+                    if ((regExRightSide = (rightOperand as LiteralOperand)) != null)
                     {
                         Regex rx = null;
                         try
@@ -131,20 +131,20 @@ namespace Caching
                         {
                             ThrowError(Localization.Strings.csg() + regExRightSide.LiteralValue, tokens);
                         }
-                        ctx2 = new RegexOperand(regExRightSide.LiteralValue, rx);
+                        rightOperand = new RegexOperand(regExRightSide.LiteralValue, rx);
                     }
                     else
                     {
-                        ThrowError(Localization.Strings.csh() + ieToken.ToString(), tokens);
+                        ThrowError(Localization.Strings.csh() + operatorToken.ToString(), tokens);
                     }
                 }
 
-                db = new FilterCondition(ctx1, ieToken.Kind, ctx2, ignoreCase);
+                condition = new FilterCondition(leftOperand, operatorToken.Kind, rightOperand, ignoreCase);
 
                 tokens.Clear();
             }
 
-            return db;
+            return condition;
         }
 
         //
@@ -199,17 +199,17 @@ namespace Caching
         //     The Identity Tool expression.
         internal static string JoinTokens(List<FilterToken> tokens)
         {
-            string empty = Localization.Strings.bee();
+            string text = Localization.Strings.bee();
 
             foreach (FilterToken token in tokens)
             {
                 // Separator goes only between tokens, not before the first.
-                if (empty != Localization.Strings.bee())
-                    empty += Localization.Strings.bpz();
-                empty += token.ToString();
+                if (text != Localization.Strings.bee())
+                    text += Localization.Strings.bpz();
+                text += token.ToString();
             }
 
-            return empty;
+            return text;
         }
 
         //
@@ -225,13 +225,13 @@ namespace Caching
         private static void ThrowError(string message, List<FilterToken> tokens)
         {
             // Always throws, so code after a call only runs when the check passed.
-            string empty = string.Format(Localization.Strings.bqa(), message);
+            string text = string.Format(Localization.Strings.bqa(), message);
             if (tokens != null && tokens.Count > 0)
             {
-                empty += string.Format(Localization.Strings.bqb(), JoinTokens(tokens));
+                text += string.Format(Localization.Strings.bqb(), JoinTokens(tokens));
             }
 
-            throw new EvaluationException(empty);
+            throw new EvaluationException(text);
         }
 
         //

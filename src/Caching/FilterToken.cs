@@ -54,36 +54,36 @@ namespace Caching
         //     A string representing the kind of token.
         internal static string KindToText(TokenKind kind)
         {
-            string empty = Localization.Strings.bee();
+            string text = Localization.Strings.bee();
             switch (kind)
             {
                 case TokenKind.Equal:
-                    empty = Localization.Strings.bpe();
+                    text = Localization.Strings.bpe();
                     break;
                 case TokenKind.NotEqual:
-                    empty = Localization.Strings.bpf();
+                    text = Localization.Strings.bpf();
                     break;
                 case TokenKind.Variable:
-                    empty = Localization.Strings.bpj();
+                    text = Localization.Strings.bpj();
                     break;
                 case TokenKind.Value:
-                    empty = Localization.Strings.csc();
+                    text = Localization.Strings.csc();
                     break;
                 case TokenKind.Contains:
-                    empty = Localization.Strings.cbc();
+                    text = Localization.Strings.cbc();
                     break;
                 case TokenKind.StartsWith:
-                    empty = Localization.Strings.csd();
+                    text = Localization.Strings.csd();
                     break;
                 case TokenKind.EndsWith:
-                    empty = Localization.Strings.cse();
+                    text = Localization.Strings.cse();
                     break;
                 case TokenKind.Matches:
-                    empty = Localization.Strings.csf();
+                    text = Localization.Strings.csf();
                     break;
             }
 
-            return empty;
+            return text;
         }
 
         //

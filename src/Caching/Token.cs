@@ -10,15 +10,15 @@ namespace Caching
     /// </summary>
     internal class Token
     {
-        internal TokenKind2 Kind;
+        internal NumericTokenKind Kind;
 
         internal string Value;
 
-        internal Token(TokenKind2 typ)
+        internal Token(NumericTokenKind typ)
         {
             Kind = typ;
         }
-        internal Token(TokenKind2 typ, string val)
+        internal Token(NumericTokenKind typ, string val)
         {
             Kind = typ;
             Value = val;
@@ -28,46 +28,46 @@ namespace Caching
         /// Uses the same strings Tokenize matches, so a kind displays as the text that produced it.
         /// Unlisted kinds get Strings.bee().
         /// </summary>
-        internal static string KindName(TokenKind2 typ)
+        internal static string KindName(NumericTokenKind typ)
         {
             string s = Strings.bee();
 
             switch (typ)
             {
-                case TokenKind2.Plus:
+                case NumericTokenKind.Plus:
                     s = Strings.boz();
                     break;
-                case TokenKind2.Minus:
+                case NumericTokenKind.Minus:
                     s = Strings.beg();
                     break;
-                case TokenKind2.Multiply:
+                case NumericTokenKind.Multiply:
                     s = Strings.bpa();
                     break;
-                case TokenKind2.Divide:
+                case NumericTokenKind.Divide:
                     s = Strings.bpb();
                     break;
-                case TokenKind2.CloseParen:
+                case NumericTokenKind.CloseParen:
                     s = Strings.bpc();
                     break;
-                case TokenKind2.OpenParen:
+                case NumericTokenKind.OpenParen:
                     s = Strings.bpd();
                     break;
-                case TokenKind2.Equal:
+                case NumericTokenKind.Equal:
                     s = Strings.bpe();
                     break;
-                case TokenKind2.NotEqual:
+                case NumericTokenKind.NotEqual:
                     s = Strings.bpf();
                     break;
-                case TokenKind2.LessThan:
+                case NumericTokenKind.LessThan:
                     s = Strings.bpg();
                     break;
-                case TokenKind2.GreaterThan:
+                case NumericTokenKind.GreaterThan:
                     s = Strings.bph();
                     break;
-                case TokenKind2.Number:
+                case NumericTokenKind.Number:
                     s = Strings.bpi();
                     break;
-                case TokenKind2.Attribute:
+                case NumericTokenKind.Attribute:
                     s = Strings.bpj();
                     break;
             }
@@ -183,7 +183,7 @@ namespace Caching
                 // The name keeps its leading '$'. "$size>10" yields Attribute "$size" and leaves
                 // ">10".
                 string name = str.Substring(0, i);
-                tokens.Add(new Token(TokenKind2.Attribute, name));
+                tokens.Add(new Token(NumericTokenKind.Attribute, name));
 
                 Tokenize(str.Substring(name.Length), tokens);
                 return;
@@ -209,7 +209,7 @@ namespace Caching
                 // A run of digits and dots becomes one token. "10kb" gives Number "10" and then
                 // fails on "kb"; "1.2.3" stays whole and fails later in double.Parse.
                 string num = str.Substring(0, i);
-                tokens.Add(new Token(TokenKind2.Number, num));
+                tokens.Add(new Token(NumericTokenKind.Number, num));
 
                 Tokenize(str.Substring(num.Length), tokens);
                 return;
@@ -217,70 +217,70 @@ namespace Caching
 
             if (str[0] == '(')
             {
-                tokens.Add(new Token(TokenKind2.OpenParen));
+                tokens.Add(new Token(NumericTokenKind.OpenParen));
                 Tokenize(str.Substring(1), tokens);
                 return;
             }
 
             if (str[0] == ')')
             {
-                tokens.Add(new Token(TokenKind2.CloseParen));
+                tokens.Add(new Token(NumericTokenKind.CloseParen));
                 Tokenize(str.Substring(1), tokens);
                 return;
             }
 
             if (str.StartsWith(Strings.boz()))
             {
-                tokens.Add(new Token(TokenKind2.Plus));
+                tokens.Add(new Token(NumericTokenKind.Plus));
                 Tokenize(str.Substring(Strings.boz().Length), tokens);
                 return;
             }
 
             if (str.StartsWith(Strings.beg()))
             {
-                tokens.Add(new Token(TokenKind2.Minus));
+                tokens.Add(new Token(NumericTokenKind.Minus));
                 Tokenize(str.Substring(Strings.beg().Length), tokens);
                 return;
             }
 
             if (str.StartsWith(Strings.bpa()))
             {
-                tokens.Add(new Token(TokenKind2.Multiply));
+                tokens.Add(new Token(NumericTokenKind.Multiply));
                 Tokenize(str.Substring(Strings.bpa().Length), tokens);
                 return;
             }
 
             if (str.StartsWith(Strings.bpb()))
             {
-                tokens.Add(new Token(TokenKind2.Divide));
+                tokens.Add(new Token(NumericTokenKind.Divide));
                 Tokenize(str.Substring(Strings.bpb().Length), tokens);
                 return;
             }
 
             if (str.StartsWith(Strings.bpe()))
             {
-                tokens.Add(new Token(TokenKind2.Equal));
+                tokens.Add(new Token(NumericTokenKind.Equal));
                 Tokenize(str.Substring(Strings.bpe().Length), tokens);
                 return;
             }
 
             if (str.StartsWith(Strings.bpf()))
             {
-                tokens.Add(new Token(TokenKind2.NotEqual));
+                tokens.Add(new Token(NumericTokenKind.NotEqual));
                 Tokenize(str.Substring(Strings.bpf().Length), tokens);
                 return;
             }
 
             if (str.StartsWith(Strings.bpg()))
             {
-                tokens.Add(new Token(TokenKind2.LessThan));
+                tokens.Add(new Token(NumericTokenKind.LessThan));
                 Tokenize(str.Substring(Strings.bpg().Length), tokens);
                 return;
             }
 
             if (str.StartsWith(Strings.bph()))
             {
-                tokens.Add(new Token(TokenKind2.GreaterThan));
+                tokens.Add(new Token(NumericTokenKind.GreaterThan));
                 Tokenize(str.Substring(Strings.bph().Length), tokens);
                 return;
             }
@@ -300,41 +300,41 @@ namespace Caching
 
             if (tokens.Count > 0)
             {
-                int numAssign = 0;
-                Token assignToken = null;
-                int iTokenIndex = 0;
+                int comparisonCount = 0;
+                Token comparisonToken = null;
+                int comparisonIndex = 0;
 
                 for (int i = 0; i < tokens.Count; ++i)
                 {
                     Token tkn = tokens[i];
-                    if (tkn.Kind == TokenKind2.Equal
-                        || tkn.Kind == TokenKind2.NotEqual
-                        || tkn.Kind == TokenKind2.GreaterThan
-                        || tkn.Kind == TokenKind2.LessThan)
+                    if (tkn.Kind == NumericTokenKind.Equal
+                        || tkn.Kind == NumericTokenKind.NotEqual
+                        || tkn.Kind == NumericTokenKind.GreaterThan
+                        || tkn.Kind == NumericTokenKind.LessThan)
                     {
-                        ++numAssign;
-                        assignToken = tkn;
-                        iTokenIndex = i;
+                        ++comparisonCount;
+                        comparisonToken = tkn;
+                        comparisonIndex = i;
                     }
                 }
 
-                if (numAssign == 0) 
+                if (comparisonCount == 0) 
                 { 
                     ThrowError(Strings.bpo(), tokens); 
                 }
-                if (numAssign > 1)
+                if (comparisonCount > 1)
                 { 
                     ThrowError(Strings.bpp(), tokens); 
                 }
 
                 // GetRange makes copies, and ParseArithmetic consumes those. The original list is
                 // therefore cleared on success to tell callers everything was used.
-                List<Token> left = tokens.GetRange(0, iTokenIndex);
-                List<Token> right = tokens.GetRange(iTokenIndex + 1, tokens.Count - iTokenIndex - 1);
+                List<Token> left = tokens.GetRange(0, comparisonIndex);
+                List<Token> right = tokens.GetRange(comparisonIndex + 1, tokens.Count - comparisonIndex - 1);
 
                 if (left.Count == 0 || right.Count == 0)
                 {
-                    ThrowError(Strings.bpq() + assignToken.ToString(), tokens);
+                    ThrowError(Strings.bpq() + comparisonToken.ToString(), tokens);
                 }
 
                 Expression leftExpr = ParseArithmetic(left);
@@ -342,26 +342,26 @@ namespace Caching
 
                 if (leftExpr == null)
                 {
-                    ThrowError(Strings.bpr() + assignToken.ToString(), tokens);
+                    ThrowError(Strings.bpr() + comparisonToken.ToString(), tokens);
                 }
                 if (rightExpr == null)
                 {
-                    ThrowError(Strings.bps() + assignToken.ToString(), tokens);
+                    ThrowError(Strings.bps() + comparisonToken.ToString(), tokens);
                 }
 
-                comparison = new Comparison(leftExpr, assignToken.Kind, rightExpr);
+                comparison = new Comparison(leftExpr, comparisonToken.Kind, rightExpr);
                 tokens.Clear();
             } 
 
             return comparison;
         }
 
-        private static bool IsArithmeticOperator(TokenKind2 typ)
+        private static bool IsArithmeticOperator(NumericTokenKind typ)
         {
-            return typ == TokenKind2.Plus
-                || typ == TokenKind2.Minus
-                || typ == TokenKind2.Multiply
-                || typ == TokenKind2.Divide;
+            return typ == NumericTokenKind.Plus
+                || typ == NumericTokenKind.Minus
+                || typ == NumericTokenKind.Multiply
+                || typ == NumericTokenKind.Divide;
         }
 
         /// <summary>
@@ -373,11 +373,11 @@ namespace Caching
         {
             Expression expr = ParseOperand(tokens);
             Expression sum = null;
-            TokenKind2 sumOp = TokenKind2.Plus;
+            NumericTokenKind sumOp = NumericTokenKind.Plus;
 
             while (expr != null && tokens.Count > 0)
             {
-                TokenKind2 typ = tokens[0].Kind;
+                NumericTokenKind typ = tokens[0].Kind;
                 if (IsArithmeticOperator(typ))
                 {
                     // Remove finds the first element equal to tokens[0]. Token does not override
@@ -386,7 +386,7 @@ namespace Caching
                     Expression rest = ParseOperand(tokens);
                     if (rest != null)
                     {
-                        if (typ == TokenKind2.Multiply || typ == TokenKind2.Divide)
+                        if (typ == NumericTokenKind.Multiply || typ == NumericTokenKind.Divide)
                         {
                             expr = new Arithmetic(expr, typ, rest);
                         }
@@ -423,7 +423,7 @@ namespace Caching
             }
 
             // A leading minus negates the next operand alone. "-2+3" gives (-2)+3 = 1.
-            if (tokens[0].Kind == TokenKind2.Minus)
+            if (tokens[0].Kind == NumericTokenKind.Minus)
             {
                 tokens.Remove(tokens[0]);
                 Expression rest = ParseOperand(tokens);
@@ -431,9 +431,9 @@ namespace Caching
                 { 
                     ThrowError(Strings.bpv(), tokens); 
                 }
-                operand = new UnaryOperation(rest, TokenKind2.Minus);
+                operand = new UnaryOperation(rest, NumericTokenKind.Minus);
             }
-            else if (tokens[0].Kind == TokenKind2.OpenParen)
+            else if (tokens[0].Kind == NumericTokenKind.OpenParen)
             {
                 // A depth counter finds the matching ')'. The tokens inside are parsed alone, then
                 // everything through the ')' is removed. For "(1+2)*3" the match is at index 4, so
@@ -443,11 +443,11 @@ namespace Caching
 
                 for (; i < tokens.Count; ++i)
                 {
-                    if (tokens[i].Kind == TokenKind2.OpenParen)
+                    if (tokens[i].Kind == NumericTokenKind.OpenParen)
                     {
                         parenCount++;
                     }
-                    else if (tokens[i].Kind == TokenKind2.CloseParen)
+                    else if (tokens[i].Kind == NumericTokenKind.CloseParen)
                     {
                         parenCount--;
                         if (parenCount == 0)
@@ -470,13 +470,13 @@ namespace Caching
                     ThrowError(Strings.bpx(), tokens); 
                 }
             }
-            else if (tokens[0].Kind == TokenKind2.Attribute)
+            else if (tokens[0].Kind == NumericTokenKind.Attribute)
             {
 
 				operand = new Variable(tokens[0].Value);
                 tokens.Remove(tokens[0]);
             }
-            else if (tokens[0].Kind == TokenKind2.Number)
+            else if (tokens[0].Kind == NumericTokenKind.Number)
             {
 				// The dot is the decimal point whatever the culture. double.Parse throws
 				// FormatException, not EvaluationException, for a token like "." or "1.2.3".
@@ -508,8 +508,8 @@ namespace Caching
         }
 
         /// <summary>
-        /// Never returns normally, and callers rely on that; ParseComparison uses assignToken after
-        /// the operator count checks. The tokens listed are the ones still unconsumed.
+        /// Never returns normally, and callers rely on that; ParseComparison uses comparisonToken
+        /// after the operator count checks. The tokens listed are the ones still unconsumed.
         /// </summary>
         static void ThrowError(string desc, List<Token> tokens)
         {

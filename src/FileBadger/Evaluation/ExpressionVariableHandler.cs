@@ -103,7 +103,7 @@ namespace FileBadger.Evaluation
     //
     // Validates expression variable names
     //
-    internal class VariableNameValidator : IFilterVisitor
+    internal class VariableNameValidator : FilterVisitor
     {
         //
         // Implementation

@@ -156,7 +156,7 @@ namespace FileBadger.Evaluation
         // Parameters:
         //   visitor:
         //     The visitor.
-        internal override void Accept(IFilterVisitor visitor)
+        internal override void Accept(FilterVisitor visitor)
         {
             base.Accept(visitor);
 
