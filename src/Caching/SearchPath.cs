@@ -14,10 +14,10 @@ namespace Caching
             PathTag = "path",
             IncludedTag = "included";
         internal bool Included = true;
-        internal int SortIndex = -1;
+        internal int MatchCount = -1;
 
         /// <summary>
-        /// Defaults are an empty path, included, and an unsorted SortIndex of -1.
+        /// Defaults are an empty path, included, and a MatchCount of -1 (no search yet).
         /// </summary>
         internal SearchPath() { }
         internal SearchPath(string text)

@@ -53,7 +53,7 @@ namespace FileBadger
             txtSearchFolder.Focus();
         }
 
-        private bool IsSearchFolderValud(string rootFolder)
+        private bool IsSearchFolderValid(string rootFolder)
         {
             System.Collections.Generic.List<SearchPath> existing = Session.GetEntriesSnapshot();
             // Trailing separators are dropped from both paths and case is ignored, so "C:\Data\"
@@ -84,14 +84,14 @@ namespace FileBadger
 
         private void OnClickOk(object sender, System.EventArgs e)
         {
-            string str1 = txtSearchFolder.Text.Trim();
+            string folder = txtSearchFolder.Text.Trim();
             SearchPath searchPath = new SearchPath();
 
             // The entry is added, settings are saved and the dialog closes only when validation
             // passes. On failure, DisplayError has shown why and the dialog stays open.
-            if (this.IsSearchFolderValud(str1))
+            if (this.IsSearchFolderValid(folder))
             {
-                searchPath.FolderPath = str1;
+                searchPath.FolderPath = folder;
                 Session.AddEntry(searchPath);
                 Session.SaveSettings();
                 DialogResult = DialogResult.OK;
@@ -101,9 +101,9 @@ namespace FileBadger
         private void OnClickBrowse(object sender, System.EventArgs e)
         {
             Microsoft.WindowsAPICodePack.Dialogs.CommonOpenFileDialog cfd = new Microsoft.WindowsAPICodePack.Dialogs.CommonOpenFileDialog();
-            string str1 = txtSearchFolder.Text;
+            string folder = txtSearchFolder.Text;
 
-            cfd.InitialDirectory = str1;
+            cfd.InitialDirectory = folder;
             cfd.RestoreDirectory = true;
             cfd.IsFolderPicker = true;
             cfd.AllowNonFileSystemItems = false;
@@ -117,7 +117,7 @@ namespace FileBadger
                 txtSearchFolder.Text = cfd.FileName;
                 // Checking here shows an error right after a folder is picked, but the chosen path
                 // stays in the box either way.
-                IsSearchFolderValud(txtSearchFolder.Text);
+                IsSearchFolderValid(txtSearchFolder.Text);
             }
             cfd.Dispose();
         }
@@ -126,7 +126,7 @@ namespace FileBadger
         /// Runs when the text box loses focus. The text is replaced only when TryCleanPath
         /// succeeds.
         /// </summary>
-        private void TrimResults(object sender, System.EventArgs e)
+        private void CleanSearchFolder(object sender, System.EventArgs e)
         {
             string cleaned;
             if (Formatting.TryCleanPath(txtSearchFolder.Text, out cleaned))
@@ -171,7 +171,7 @@ namespace FileBadger
             this.txtSearchFolder.Name = Localization.Strings.cvx();
             this.txtSearchFolder.Size = new System.Drawing.Size(323, 20);
             this.txtSearchFolder.TabIndex = 1;
-            this.txtSearchFolder.Leave += new System.EventHandler(this.TrimResults);
+            this.txtSearchFolder.Leave += new System.EventHandler(this.CleanSearchFolder);
             // 
             // btnBrowse
             // 

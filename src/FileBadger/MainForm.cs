@@ -95,8 +95,8 @@ namespace FileBadger
             menu.Items.Add(new ToolStripMenuItem("F&olders", null,
                 new ToolStripMenuItem("&Add...", null, (s, e) => AddFolder(), Keys.Control | Keys.N),
                 new ToolStripMenuItem("&Remove", null, (s, e) => RemoveFolder()),
-                new ToolStripMenuItem("Move &up", null, (s, e) => folderGrid.TryApplyCurrent(true)),
-                new ToolStripMenuItem("Move &down", null, (s, e) => folderGrid.TryApplyCurrent(false))));
+                new ToolStripMenuItem("Move &up", null, (s, e) => folderGrid.TryMoveCurrent(true)),
+                new ToolStripMenuItem("Move &down", null, (s, e) => folderGrid.TryMoveCurrent(false))));
             menu.Items.Add(new ToolStripMenuItem("&Results", null,
                 new ToolStripMenuItem("&Rename...", null, (s, e) => RenameResult(), Keys.F2)));
             menu.Items.Add(new ToolStripMenuItem("&View", null,
@@ -162,7 +162,7 @@ namespace FileBadger
             SearchPath item = folderGrid.GetCurrentItem();
             if (item != null && Settings.AskToRemove && !Messages.Show(this, "Remove \"" + item.FolderPath + "\" from the search folders?", MessageBoxIcon.Question, true)) return;
 
-            folderGrid.CommitCurrent();
+            folderGrid.RemoveCurrent();
         }
 
         #endregion

@@ -16,7 +16,7 @@ namespace FileBadger
         private int includedColumn;
         private int itemNoColumn;
         private int pathColumn;
-        private int sortIndexColumn;
+        private int matchCountColumn;
         private List<SearchPath> itemList;
 
         public SearchFoldersGridView() : base()
@@ -55,7 +55,7 @@ namespace FileBadger
             // here sets the display order.
             itemNoColumn = AddStyledColumn(Strings.Get("HeaderItemNo"), 30, Strings.Get("HeaderItemHex"), DataGridViewContentAlignment.MiddleCenter);
             pathColumn = AddStyledColumn(Strings.Get("HeaderPath"), 100, Strings.Get("HeaderPathPrimaryTooltip") + Environment.NewLine + Strings.Get("HeaderPathTooltipKeyUsage"));
-            sortIndexColumn = AddStyledColumn(Strings.Get("HeaderPageRange"), 60, Strings.Get("HeaderPageRangeTooltip"), DataGridViewContentAlignment.MiddleCenter);
+            matchCountColumn = AddStyledColumn(Strings.Get("HeaderPageRange"), 60, Strings.Get("HeaderPageRangeTooltip"), DataGridViewContentAlignment.MiddleCenter);
 
             RefreshGrid();
         }
@@ -79,7 +79,7 @@ namespace FileBadger
 
         internal void RefreshCheckColumn()
         {
-            InvalidateColumn(sortIndexColumn);
+            InvalidateColumn(matchCountColumn);
         }
 
         #endregion
@@ -132,9 +132,9 @@ namespace FileBadger
                 e.Value = item.FolderPath;
                 return;
             }
-            else if (e.ColumnIndex == sortIndexColumn)
+            else if (e.ColumnIndex == matchCountColumn)
             {
-                e.Value = item.SortIndex;
+                e.Value = item.MatchCount;
             }
         }
 
@@ -154,7 +154,7 @@ namespace FileBadger
                     // Shows the index one-based; 0 is displayed as "1".
                     e.Value = ((int)e.Value >= 0) ? ((int)e.Value + 1).ToString() : Strings.Get("StarredNan");
                 }
-                else if (e.ColumnIndex == sortIndexColumn &&
+                else if (e.ColumnIndex == matchCountColumn &&
                             e.Value is int && (int)e.Value < 0)
                 {
                     e.Value = string.Empty;
@@ -210,12 +210,12 @@ namespace FileBadger
         /// Returns false and warns when there is no current item or the move is refused. On success
         /// it reloads and keeps the same column on the moved item's new row.
         /// </summary>
-        internal bool TryApplyCurrent(bool create)
+        internal bool TryMoveCurrent(bool up)
         {
             var selectionSuccess = false;
             var item = GetCurrentItem();
 
-            if (item == null || !Session.MoveEntry(item, create))
+            if (item == null || !Session.MoveEntry(item, up))
             {
                 Session.PlayWarningSound(false);
                 return selectionSuccess;
@@ -288,7 +288,7 @@ namespace FileBadger
         /// <summary>
         /// Removes and saves before reloading so the grid shows the persisted list.
         /// </summary>
-        internal void CommitCurrent()
+        internal void RemoveCurrent()
         {
             var item = GetCurrentItem();
             if (item != null)

@@ -265,7 +265,7 @@ namespace Localization
         internal static string SearchExpressionInvalidMessage() { return "Enter an expression to search for."; }
         internal static string SearchGeneralExceptionMessage() { return "The search failed:"; }
         internal static string SearchStartingPrefix() { return "Search started: "; }
-        internal static string SearchRegexPrefix() { return " (match case: "; }
+        internal static string SearchMatchCasePrefix() { return " (match case: "; }
         internal static string SearchStartingSuffix() { return ")"; }
         internal static string SearchFolderIncluded() { return "Searching"; }
         internal static string SearchFolderExcluded() { return "Skipping"; }

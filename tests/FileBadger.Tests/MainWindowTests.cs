@@ -102,13 +102,13 @@ namespace FileBadger.Tests
             {
                 Main.folderGrid.ReloadItems();
                 Main.folderGrid.CurrentCell = Main.folderGrid.Rows[2].Cells[2];
-                Main.folderGrid.TryApplyCurrent(true);
+                Main.folderGrid.TryMoveCurrent(true);
             });
             Assert.Equal(new[] { app.Tree, b, a }, Folders());
             Assert.Equal(b, app.Ui(() => Main.folderGrid.GetCurrentItem().FolderPath));
 
-            app.Ui(() => Main.folderGrid.TryApplyCurrent(true));
-            app.Ui(() => Main.folderGrid.TryApplyCurrent(true));
+            app.Ui(() => Main.folderGrid.TryMoveCurrent(true));
+            app.Ui(() => Main.folderGrid.TryMoveCurrent(true));
             Assert.Equal(new[] { b, app.Tree, a }, Folders());
 
             foreach (string answer in new[] { "No", "Yes" })

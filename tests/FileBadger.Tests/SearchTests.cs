@@ -37,7 +37,7 @@ namespace FileBadger.Tests
             scanner.Start(expression, matchCase);
             Assert.True(!scanner.IsStarted() || ended.Wait(10000), "the scan did not end");
             failure = reported;
-            examined = scanner.GetDepth();
+            examined = scanner.GetFileCount();
             lock (results) return results.items.Select(entry => entry.fileName).OrderBy(name => name).ToArray();
         }
 

@@ -14,9 +14,9 @@ namespace FileBadger.Evaluation
     {
         #region Properties
 
-        private int _Depth;
+        private int _FileCount;
         private DateTime _SearchStartTime;
-        private bool _IsRegex;
+        private bool _MatchCase;
         private ConditionBase _SearchExpression;
         private string _Expression = string.Empty;
         /// <summary>
@@ -26,14 +26,14 @@ namespace FileBadger.Evaluation
         internal ResultList<FileEntry> results = new ResultList<FileEntry>();
         internal string currentPath = string.Empty;
 
-        internal int GetDepth()
+        internal int GetFileCount()
         {
-            return _Depth;
+            return _FileCount;
         }
 
-        private void SetDepth(int depth)
+        private void SetFileCount(int count)
         {
-            _Depth = depth;
+            _FileCount = count;
         }
 
         internal TimeSpan GetElapsed()
@@ -45,7 +45,7 @@ namespace FileBadger.Evaluation
 
         #region Search
 
-        internal void Start(string expression, bool isRegex)
+        internal void Start(string expression, bool matchCase)
         {
             ResetState();
 
@@ -57,10 +57,10 @@ namespace FileBadger.Evaluation
             }
 
             _Expression = expression;
-            _IsRegex = isRegex;
+            _MatchCase = matchCase;
             _SearchStartTime = DateTime.Now;
 
-            SetDepth(0);
+            SetFileCount(0);
             lock (results)
             {
                 results.items = new List<FileEntry>();
@@ -68,9 +68,9 @@ namespace FileBadger.Evaluation
 
             foreach (SearchPath entry in Session.GetEntriesSnapshot())
             {
-                // SortIndex counts matches per folder and is reset before each run, then
-                // incremented as matches are added.
-                entry.SortIndex = 0;
+                // Each folder's count of matches is reset before each run, then incremented as
+                // matches are added.
+                entry.MatchCount = 0;
             }
 
             SearchNotifyStarted();
@@ -88,7 +88,7 @@ namespace FileBadger.Evaluation
             {
                 // The expression is compiled on the worker thread so syntax errors surface through
                 // the exception handlers below.
-                _SearchExpression = FileSearcher.Create(_Expression, !_IsRegex);
+                _SearchExpression = FileSearcher.Create(_Expression, !_MatchCase);
 
                 //Dummy to trigger exceptions
                 if (_SearchExpression != null)
@@ -144,7 +144,7 @@ namespace FileBadger.Evaluation
         private void Traverse()
         {
             Session.LogMessage(Strings.SearchStartingPrefix()
-                + _Expression + Strings.SearchRegexPrefix() + _IsRegex.ToString() + Strings.SearchStartingSuffix(), false);
+                + _Expression + Strings.SearchMatchCasePrefix() + _MatchCase.ToString() + Strings.SearchStartingSuffix(), false);
 
             foreach (SearchPath entry in Session.GetEntriesSnapshot())
             {
@@ -154,20 +154,20 @@ namespace FileBadger.Evaluation
                 if (entry.Included) TraverseLevel(entry, entry.FolderPath);
             }
 
-            int driveResultCount = 0;
+            int resultCount = 0;
             lock (results)
             {
-                driveResultCount = results.items.Count;
+                resultCount = results.items.Count;
             }
 
             // The limit message appears only when the cap was reached by matching, not when the
             // user stopped the scan.
-            if ((driveResultCount >= Session.CurrentSettings.MaxResults) && (!IsTerminationRequested())) Session.LogMessage(Strings.SearchMaxResultsReached(), false);
+            if ((resultCount >= Session.CurrentSettings.MaxResults) && (!IsTerminationRequested())) Session.LogMessage(Strings.SearchMaxResultsReached(), false);
 
             Session.LogMessage(Strings.SearchDonePrefix()
                 + (AboveLimits() ? Strings.SearchAbortedText() : Strings.SearchCompletedText()) + Strings.SearchFilesPrefix()
-                + Formatting.FormatCount(Strings.CountFormat(), GetDepth()) + Strings.SearchFilesSuffix()
-                + Formatting.FormatCount(Strings.CountFormat(), driveResultCount) + Strings.SearchResultsSuffix()
+                + Formatting.FormatCount(Strings.CountFormat(), GetFileCount()) + Strings.SearchFilesSuffix()
+                + Formatting.FormatCount(Strings.CountFormat(), resultCount) + Strings.SearchResultsSuffix()
                 + DateFormatting.TimeString(GetElapsed(), false), false);
         }
 
@@ -226,11 +226,10 @@ namespace FileBadger.Evaluation
                     };
 
                 FileVariableResolver fileResolver = new FileVariableResolver(item);
-                // The depth counter actually counts every file examined, matched or not, and is
-                // reported as the file total.
-                SetDepth(GetDepth() + 1);
+                // Every file examined is counted, matched or not, and reported as the file total.
+                SetFileCount(GetFileCount() + 1);
 
-                if (_SearchExpression.Matches((FilterRecord)fileResolver))
+                if (_SearchExpression.Matches(fileResolver))
                 {
                     lock (results)
                     {
@@ -239,7 +238,7 @@ namespace FileBadger.Evaluation
                         if (results.items.Count < Session.CurrentSettings.MaxResults)
                         {
                             results.items.Add(item);
-                            entry.SortIndex++;
+                            entry.MatchCount++;
                         }
                     }
                 }
