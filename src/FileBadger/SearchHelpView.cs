@@ -61,9 +61,9 @@ namespace FileBadger
             InitializeSystemMenu();
             richTextBox.Font = new Font(richTextBox.Font, FontStyle.Regular);
             Formatting.LoadRichTextDocument(richTextBox, Strings.Get("URIEmbeddedHelpRTF"));
-            // Divides the stored size by 8.25 to get a zoom factor; for example, a stored 16.5
-            // gives a factor of 2.
-            richTextBox.ZoomFactor = Session.CurrentSettings.FontSize / 8.25f;
+            // Divides the stored size by the original size, 8.25, to get a zoom factor; for
+            // example, a stored 16.5 gives a factor of 2.
+            richTextBox.ZoomFactor = Session.CurrentSettings.FontSize / UserSettings.FontSizeSmall;
             if (Session.CurrentSettings.ShowFindBarInSearchHelp)
             {
                 ToggleFindPanel(true);
@@ -78,7 +78,7 @@ namespace FileBadger
 
         private void HelpView_FontChanged(object sender, EventArgs e)
         {
-            richTextBox.ZoomFactor = Session.CurrentSettings.FontSize / 8.25f;
+            richTextBox.ZoomFactor = Session.CurrentSettings.FontSize / UserSettings.FontSizeSmall;
         }
 
         private void InitializeSystemMenu()

@@ -23,8 +23,8 @@ namespace FileBadger
 		/// Opacity step per timer tick. A positive value fades in; CloseForm sets it negative to
 		/// fade out, and reaching zero opacity ends the form.
 		/// </summary>
-		private double s_onePercent = 0.05;
-		private double s_increment = 0.08;
+		private double s_opacityStep = 0.05;
+		private double s_fadeOutStep = 0.08;
 
 
 		private string s_status;
@@ -45,7 +45,7 @@ namespace FileBadger
 		/// target.
 		/// </summary>
 		private int s_itemIndex = 1;
-		private int s_savedItemCount = 0;
+		private int s_fadeInTicks = 0;
 		/// <summary>
 		/// Elapsed milliseconds at each reference point in this run, turned into fractions of the
 		/// total when the form closes.
@@ -121,7 +121,7 @@ namespace FileBadger
 		public static void CloseForm()
 		{
 		    if (s_splashForm != null && ! s_splashForm.IsDisposed)
-                s_splashForm.s_onePercent = -s_splashForm.s_increment;
+                s_splashForm.s_opacityStep = -s_splashForm.s_fadeOutStep;
  
             s_splashThread = null;
             s_splashForm = null;
@@ -208,9 +208,9 @@ namespace FileBadger
 		/// </summary>
 		private void GetSavedTimeStatistics()
 		{
-			Double tempLong;
-			if (Double.TryParse(SettingsStore.GetTimingRate(), System.Globalization.NumberStyles.Float, System.Globalization.NumberFormatInfo.InvariantInfo, out tempLong))
-				s_progressIncrement = tempLong;
+			Double parsed;
+			if (Double.TryParse(SettingsStore.GetTimingRate(), System.Globalization.NumberStyles.Float, System.Globalization.NumberFormatInfo.InvariantInfo, out parsed))
+				s_progressIncrement = parsed;
 			else
 				s_progressIncrement = 0.0015;
 
@@ -222,8 +222,8 @@ namespace FileBadger
 				s_itemPercent = new ArrayList();
 				for (int i = 0;  i < percentages.Length; i++)
 				{
-					if (Double.TryParse(percentages[i], System.Globalization.NumberStyles.Float, System.Globalization.NumberFormatInfo.InvariantInfo, out tempLong))
-						s_itemPercent.Add(tempLong);
+					if (Double.TryParse(percentages[i], System.Globalization.NumberStyles.Float, System.Globalization.NumberFormatInfo.InvariantInfo, out parsed))
+						s_itemPercent.Add(parsed);
 					else // Just in case
 						s_itemPercent.Add(1.0);
 				}
@@ -257,7 +257,7 @@ namespace FileBadger
 
 			// A form closed before its first fade-in tick counts as one tick, not as zero, which
 			// would give an infinite rate.
-			s_progressIncrement = (1.0 / Math.Max(1, s_savedItemCount));
+			s_progressIncrement = (1.0 / Math.Max(1, s_fadeInTicks));
 
 			SettingsStore.SetTimingRate(s_progressIncrement.ToString(Localization.Strings.crn(), System.Globalization.NumberFormatInfo.InvariantInfo));
 		}
@@ -320,21 +320,21 @@ namespace FileBadger
 		private void timer1_Tick(object sender, System.EventArgs e)
 		{
 			lblStatus.Text = s_status;
-			if (s_onePercent > 0)
+			if (s_opacityStep > 0)
 			{
 				// Counts fade-in ticks, including those after full opacity. RecordTimeStatistics
 				// turns this count into the progress rate.
-				s_savedItemCount++;
+				s_fadeInTicks++;
 				if (this.Opacity < 1)
 				{
-					this.Opacity = this.Opacity + s_onePercent;
+					this.Opacity = this.Opacity + s_opacityStep;
 				}
 			}
 			else
 			{
 				if (this.Opacity > 0)
 				{
-					this.Opacity = this.Opacity + s_onePercent;
+					this.Opacity = this.Opacity + s_opacityStep;
 				}
 				else
 				{
@@ -373,8 +373,8 @@ namespace FileBadger
 						// Estimated remaining time shown in the status text. It is the number of
 						// ticks left times 50 ms, divided by 1000, plus 1. For example, 0.5 left
 						// at 0.01 per tick is 50 ticks, 2500 ms, so 2 + 1 = 3.
-						int percentComplete = 1 + (int)(50 * ((1 - s_progressWidth) / s_progressIncrement)) / 1000;
-						s_displayedStatus = percentComplete == 1 ? Localization.Strings.crp() : string.Format(Localization.Strings.cro(), percentComplete);
+						int secondsLeft = 1 + (int)(WAIT_INTERVAL * ((1 - s_progressWidth) / s_progressIncrement)) / 1000;
+						s_displayedStatus = secondsLeft == 1 ? Localization.Strings.crp() : string.Format(Localization.Strings.cro(), secondsLeft);
 					}
 				}
 			}
