@@ -557,14 +557,14 @@ namespace FileBadger
             runningColumnWidth += SetColumnVisibility(_AccessColumnIndex, dateColumnWidth, ResultColumns.FileLastAccessTime);
             runningColumnWidth += SetColumnVisibility(_AttributesColumnIndex, attributeColumnWidth, ResultColumns.FileAttributes);
 
-            //Verticle scroll bar visible?
+            //Vertical scroll bar visible?
             VScrollBar vsb = Controls.OfType<VScrollBar>().First();
-            bool vertivleScrollBarVisible = (vsb != null) && vsb.Visible;
+            bool verticalScrollBarVisible = (vsb != null) && vsb.Visible;
 
             // Remaining width after fixed columns, the scroll bar and one pixel per column border,
             // plus a slack of five; for example a width of 800 with 400 fixed, no scroll bar and 8
             // columns leaves 397.
-            int flexibleWidth = width - runningColumnWidth - (vertivleScrollBarVisible ? SystemInformation.VerticalScrollBarWidth : 0) - Columns.Count + 5;
+            int flexibleWidth = width - runningColumnWidth - (verticalScrollBarVisible ? SystemInformation.VerticalScrollBarWidth : 0) - Columns.Count + 5;
             int divideWidth = 0;
             // The name column gets a third of the flexible space and the path column the rest;
             // with 397 that is 132 and 265.
@@ -660,8 +660,8 @@ namespace FileBadger
                 {
                     StringBuilder sb = new StringBuilder(1024);
 
-                    int driveNumber = Session.IndexOfEntry(fsi.rootFolder);
-                    AppendColumnValue(sb, _NumberColumnIndex, Number(driveNumber), columnIndices);
+                    int folderNumber = Session.IndexOfEntry(fsi.rootFolder);
+                    AppendColumnValue(sb, _NumberColumnIndex, Number(folderNumber), columnIndices);
                     AppendColumnValue(sb, _PathColumnIndex, fsi.directory, columnIndices);
                     AppendColumnValue(sb, _NameColumnIndex, fsi.fileName, columnIndices);
                     AppendColumnValue(sb, _SizeColumnIndex, Formatting.FormatSize(fsi.size, 1), columnIndices);
