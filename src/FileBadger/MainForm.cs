@@ -190,7 +190,7 @@ namespace FileBadger
         void ShowSearchProgress()
         {
             resultGrid.LoadRows();
-            folderGrid.RefreshCheckColumn();
+            folderGrid.RefreshMatchCountColumn();
         }
 
         void EndSearch(DirectoryScanner finished)

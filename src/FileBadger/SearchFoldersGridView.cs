@@ -77,7 +77,7 @@ namespace FileBadger
             this.Update();
         }
 
-        internal void RefreshCheckColumn()
+        internal void RefreshMatchCountColumn()
         {
             InvalidateColumn(matchCountColumn);
         }
